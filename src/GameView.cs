@@ -293,7 +293,7 @@ public class GameView : Singleton<GameView>, IView
     /// </summary>
     private bool CanReplaceRotatedCell(CellInfo cellInfo)
     {
-        if (cellInfo.hexInfo.rotationType != RotationType.NoRotation)
+        if (cellInfo.hexInfo.rotationType != RotationType.NoRotate)
         {
             // Random.Range is evaluated again on every pass, so the number of turns isn't a simple
             // uniform 0–5.

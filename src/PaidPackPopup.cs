@@ -60,9 +60,7 @@ public class PaidPackPopup : Singleton<PaidPackPopup>, IPopup
 	/// </summary>
 	private void OpenShop()
 	{
-		ShopView.inst.CloseContext = new ShopCloseContext();
-		ShopView.inst.CloseContext.Popup = ShopCloseContext.PopupToOpen.PaidPack;
-		ShopView.inst.CloseContext.Context = packInfo;
+		ShopView.inst.CloseContext = new ShopCloseContext {Popup = ShopCloseContext.PopupToOpen.PaidPack, Context = packInfo};
 		ViewManager.inst.ShowView (ShopView.inst, false);
 	}
 	

@@ -24,12 +24,12 @@ public class TestWindowView : Singleton<TestWindowView>, IView
 
     public void ShowFS_Appodeal()
     {
-        AdsController.inst.AppodealController.ShowFSAd("test");
+        AdsController.inst.AppodealController.ShowFSAd("test", null);
     }
 
     public void ShowVideo_Appodeal()
     {
-        AdsController.inst.AppodealController.ShowVideoAd();
+        AdsController.inst.AppodealController.ShowVideoAd(null);
     }
     
     public void ToMainMenu()

@@ -1,0 +1,34 @@
+// Stands in for part of the Unity engine: UnityEngine.Color32, RGBA bytes.
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Color32 : IEquatable<Color32>
+	{
+		public byte r;
+		public byte g;
+		public byte b;
+		public byte a;
+
+		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+
+		// Each channel clamped to [0, 1] and scaled to 0..255, rounded.
+		public static implicit operator Color32(Color c)
+		{
+			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+		}
+
+		public static implicit operator Color(Color32 c)
+		{
+			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+		}
+
+		static byte ToByte(float f) { return (byte)Mathf.RoundToInt(Mathf.Clamp01(f) * 255f); }
+
+		public bool Equals(Color32 o) { return r == o.r && g == o.g && b == o.b && a == o.a; }
+		public override bool Equals(object o) { return o is Color32 c && Equals(c); }
+		public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
+		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+	}
+}
