@@ -73,6 +73,8 @@ namespace Host
 			{ "TopPanelFacade.hintPriceTextPad", "hintBtnsContainerPad" },
 			{ "TopPanelFacade.hintBtnAnimNormal", "hintBtnsContainerNormal" },
 			{ "TopPanelFacade.hintBtnAnimPad", "hintBtnsContainerPad" },
+			{ "SettingsMenuView.notificationsText", "notificationBlock" },
+			{ "SettingsMenuView.gamesText", "playGamesBlock" },
 		};
 
 		const int MaxDepth = 5;
@@ -115,6 +117,9 @@ namespace Host
 			foreach (var t in all)
 			{
 				var go = NewObject(t.Name, null);
+				// A camera canvas: the camera (orthographic size 5) sees 10 world units over the screen's
+				// height, which BoardHex's hint swap times by.
+				go.transform.localScale = Vector3.one * (10f / Screen.height);
 				go.SetActive(false);
 				var c = go.AddComponent(t);
 				singletons[t] = c;
@@ -487,7 +492,13 @@ namespace Host
 			var packGo = NewObject("PackView", prefabs.transform);
 			((RectTransform)packGo.transform).sizeDelta = new Vector2(900, 400);
 			AddImage(packGo);
-			Fill(packGo.AddComponent<PackView>(), 1);
+			var pack = packGo.AddComponent<PackView>();
+			Fill(pack, 1);
+			// The crowns start hidden; the pack view switches on as many as the pack has earned.
+			foreach (var crown in pack.crowns)
+			{
+				crown.SetActive(false);
+			}
 			((PacksMenuView)singletons[typeof(PacksMenuView)]).packViewPrefab = packGo;
 
 			// Level view: the button and background beside it; pooled under the name "Levels".

@@ -52,6 +52,7 @@ public class LevelTimePopup : Singleton<LevelTimePopup>, IPopup
 		{
 		    // Coins are taken before the time is added.
 		    Singleton<PlayerProgressManager>.inst.Coins -= continuePrice;
+		    Singleton<PlayerProgressManager>.inst.RegisterContinueUse(Singleton<GameView>.inst.currentLevel.title);
 			Singleton<ViewManager>.inst.HidePopup(this);
 			Singleton<GameView>.inst.AddLevelTime();
 			Singleton<AnalyticsController>.inst.RegisterCoinsSpent("Continue");

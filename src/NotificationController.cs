@@ -67,7 +67,7 @@ public class NotificationController : Singleton<NotificationController>
             return;
         }
         int fullEnergyTime = ServerConfig.inst.Config.Common.OneEnergyTime * ServerConfig.inst.Config.Common.NominalEnergy
-                - EnergyController.inst.NextEnergyTimer;
+                - (ServerConfig.inst.Config.Common.OneEnergyTime - EnergyController.inst.NextEnergyTimer);
         ScheduleNotification(NotificationID.Lives.GetHashCode(), fullEnergyTime, GetNotifMessage(NotificationID.Lives));
     }
 

@@ -1,5 +1,5 @@
 // Stands in for the Appodeal ad network SDK (AppodealAds.Unity.Api.Appodeal). No ad is ever loaded:
-// isLoaded is false, show prints "[ads] show <type>" and returns false, hide prints "[ads] hide <type>".
+// isLoaded is false and prints "[ads] no <type> loaded", show prints "[ads] show <type>" and returns false, hide prints "[ads] hide <type>".
 // The listeners given to setXxxCallbacks are kept (never called, as no ad loads) until EngineRuntime.Reset.
 using System;
 using System.Collections.Generic;
@@ -36,6 +36,7 @@ namespace AppodealAds.Unity.Api
 
 		public static bool isLoaded(int adTypes)
 		{
+			Console.WriteLine("[ads] no " + TypeName(adTypes) + " loaded");
 			return false;
 		}
 

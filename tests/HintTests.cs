@@ -1,0 +1,51 @@
+using UnityEngine;
+using Xunit;
+
+public class HintTests
+{
+	// Level 1-7 (the first with hints) started from the levels of pack1 with that many coins.
+	static HostRunner StartLevel1_7(int coins)
+	{
+		return new HostRunner
+		{
+			SeedPrefs = () =>
+			{
+				PlayerPrefs.SetInt("policy_popup_shown_", 1);
+				PlayerPrefs.SetInt("coins", coins);
+				for (int i = 1; i <= 6; i++)
+				{
+					PlayerPrefs.SetInt("level_completed_1-" + i, 1);
+				}
+			}
+		}.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1",
+			"tap LevelView[6].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2",
+			"tap TutorialPopup.Close", "wait 1");
+	}
+
+	[Fact]
+	public void CoinHintTurnsATileToItsPlaceForTenCoins()
+	{
+		using (var run = StartLevel1_7(20))
+		{
+			var hex = GameBoard.inst.cellsList[2].boardHex;
+			run.Do("tap GameView.OnHintPress", "tap GameBoard.cellsList[2].boardHex.OnClick", "wait 1");
+			Assert.Equal(10, PlayerProgressManager.inst.Coins);
+			Assert.True(hex.cellInfo.hexInfo.@fixed);
+			Assert.Equal(LineDirectionType.Top, hex.cellInfo.hexInfo.currentRotation);
+			Assert.Equal(1, PlayerPrefs.GetInt("hints_use_1-7", 0));
+			Assert.False(GameView.inst.hintMode);
+		}
+	}
+
+	[Fact]
+	public void HintWithoutEnoughCoinsOpensTheShop()
+	{
+		using (var run = StartLevel1_7(5))
+		{
+			run.Do("tap GameView.OnHintPress", "wait 1");
+			Assert.Same(ShopView.inst, ViewManager.inst.CurrentView);
+			Assert.False(GameView.inst.hintMode);
+			Assert.Equal(5, PlayerProgressManager.inst.Coins);
+		}
+	}
+}

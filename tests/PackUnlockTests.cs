@@ -1,0 +1,43 @@
+using UnityEngine;
+using Xunit;
+
+public class PackUnlockTests
+{
+	// The paid pack's popup on the packs screen, with the given coins.
+	static HostRunner AtPaidPack(int coins)
+	{
+		return new HostRunner { SeedPrefs = () => { PlayerPrefs.SetInt("policy_popup_shown_", 1); PlayerPrefs.SetInt("coins", coins); } }
+			.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[2].ShowPack", "wait 1");
+	}
+
+	[Fact]
+	public void BuyingPack10WithEnoughCoinsUnlocksIt()
+	{
+		using (var run = AtPaidPack(1000))
+		{
+			run.Do("tap PaidPackPopup.Buy", "wait 4");
+			Assert.Equal(970, PlayerProgressManager.inst.Coins);
+			Assert.Equal(1, PlayerPrefs.GetInt("paid_pack_unlocked_pack10"));
+			Assert.Contains("[social] achievement ACHIEVEMENT_AQUAMARINE_ID 100", run.Output);
+			run.Do("tap PackView[2].ShowPack", "wait 1");
+			Assert.Same(LevelsMenuView.inst, ViewManager.inst.CurrentView);
+			Assert.Equal("pack10", LevelsMenuView.inst.currentPack.packId);
+		}
+	}
+
+	[Fact]
+	public void TooFewCoinsGoToTheShopAndBackToThePopup()
+	{
+		using (var run = AtPaidPack(20))
+		{
+			Assert.Equal("30", PaidPackPopup.inst.okText.text);
+			run.Do("tap PaidPackPopup.Buy", "wait 2");
+			Assert.Same(ShopView.inst, ViewManager.inst.CurrentView);
+			run.Do("tap OfferPopup.Later", "wait 1", "tap ShopView.Close", "wait 2");
+			Assert.Same(PacksMenuView.inst, ViewManager.inst.CurrentView);
+			Assert.Same(PaidPackPopup.inst, ViewManager.inst.CurrentPopup);
+			Assert.Equal(20, PlayerProgressManager.inst.Coins);
+			Assert.Equal(0, PlayerPrefs.GetInt("paid_pack_unlocked_pack10"));
+		}
+	}
+}

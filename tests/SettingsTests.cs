@@ -1,0 +1,42 @@
+using UnityEngine;
+using Xunit;
+
+public class SettingsTests
+{
+	[Fact]
+	public void SoundSwitchedOffStaysOffAfterRestart()
+	{
+		string dir;
+		using (var run = HostRunner.Run("wait 1", "tap PolicyPopup.Close", "wait 1", "tap MainMenu.ShowSettings", "wait 1", "tap SoundButton.OnMouseClick", "wait 1"))
+		{
+			dir = run.PrefsDir;
+			Assert.Equal(0, PlayerPrefs.GetInt("sound"));
+		}
+		using (var again = HostRunner.RunIn(dir, "wait 1", "tap MainMenu.ShowSettings", "wait 1"))
+		{
+			Assert.False(again.Find<SoundButton>().GetState());
+			Assert.Equal(-80f, again.Find<SoundButton>().foreground.rectTransform.anchoredPosition.x);
+			Assert.DoesNotContain("[audio] play ButtonClick", again.Output);
+		}
+	}
+
+	[Fact]
+	public void PlayGamesOffReportsNoAchievementOnPackUnlock()
+	{
+		var seed = new HostRunner { SeedPrefs = () =>
+		{
+			PlayerPrefs.SetInt("policy_popup_shown_", 1);
+			for (int i = 1; i <= 12; i++)
+			{
+				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
+			}
+			PlayerPrefs.SetString("pack_to_animate_", "pack2");
+		} };
+		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowSettings", "wait 1", "tap PlayGamesButton.OnMouseClick", "wait 1", "key Escape", "wait 1", "tap MainMenu.ShowPacks", "wait 3"))
+		{
+			Assert.Equal(0, PlayerPrefs.GetInt("playgames"));
+			Assert.Contains("[analytics] event PackUnlocked pack2", run.Output);
+			Assert.DoesNotContain("[social] achievement ", run.Output);
+		}
+	}
+}
