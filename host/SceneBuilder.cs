@@ -553,6 +553,9 @@ namespace Host
 				block.transform.SetParent(settings.holder, false);
 			}
 
+			// The packs' content keeps a child at index 0, before which no pack is put.
+			NewElement("background", ((PacksMenuView)singletons[typeof(PacksMenuView)]).contentHolder);
+
 			// The energy button in the top panels of the packs, levels and game screens.
 			foreach (var panel in new[] { ((PacksMenuView)singletons[typeof(PacksMenuView)]).topPanel,
 				((LevelsMenuView)singletons[typeof(LevelsMenuView)]).topPanel, game.topPanel })

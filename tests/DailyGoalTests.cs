@@ -1,5 +1,6 @@
 using System;
 using Bravinor;
+using BraviNor.PlatformUtils;
 using UnityEngine;
 using Xunit;
 
@@ -16,15 +17,16 @@ public class DailyGoalTests
 		PlayerPrefsUtils.SetDateTime("DGStart", start);
 	}
 
+	// 1-4 from the start, solved by two drags: 2 onto 6, then 0 onto 5.
+	static readonly string[] Play1_4 = { "wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1",
+		"tap LevelView[3].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2", "tap TutorialPopup.Close", "wait 1",
+		"tap GameBoard.cellsList[2].boardHex.OnBeginDrag", "tap GameBoard.cellsList[6].OnDrop", "tap GameBoard.cellsList[2].boardHex.OnEndDrag", "wait 0.5",
+		"tap GameBoard.cellsList[0].boardHex.OnBeginDrag", "tap GameBoard.cellsList[5].OnDrop", "tap GameBoard.cellsList[0].boardHex.OnEndDrag", "wait 2" };
+
 	[Fact]
 	public void FifthPassEarnsACrownAndShowsThePopup()
 	{
-		// 1-4 is solved by two drags: 2 onto 6, then 0 onto 5.
-		using (var run = new HostRunner { SeedPrefs = () => SeedGoal(4, DateTime.Now) }.Begin(
-			"wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1",
-			"tap LevelView[3].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2", "tap TutorialPopup.Close", "wait 1",
-			"tap GameBoard.cellsList[2].boardHex.OnBeginDrag", "tap GameBoard.cellsList[6].OnDrop", "tap GameBoard.cellsList[2].boardHex.OnEndDrag", "wait 0.5",
-			"tap GameBoard.cellsList[0].boardHex.OnBeginDrag", "tap GameBoard.cellsList[5].OnDrop", "tap GameBoard.cellsList[0].boardHex.OnEndDrag", "wait 2"))
+		using (var run = new HostRunner { SeedPrefs = () => SeedGoal(4, DateTime.Now) }.Begin(Play1_4))
 		{
 			Assert.Equal(1, PlayerPrefs.GetInt("level_completed_1-4"));
 			Assert.Same(DailyGoalPopup.inst, ViewManager.inst.CurrentPopup);
@@ -39,6 +41,27 @@ public class DailyGoalTests
 		{
 			Assert.Equal(0, DailyGoal.inst.PassedLevels);
 			Assert.Equal(0, PlayerPrefs.GetInt("DGPassedLevs"));
+		}
+	}
+
+	[Fact]
+	public void ThirdCrownPaysThirtyCoins()
+	{
+		using (var run = new HostRunner { SeedPrefs = () => { SeedGoal(4, DateTime.Now); PlayerPrefs.SetInt("DGCrownsForPackpack1", 2); PlayerPrefs.SetInt("coins", 5); } }.Begin(Play1_4))
+		{
+			run.Do("wait 5");
+			Assert.Equal(3, PlayerPrefs.GetInt("DGCrownsForPackpack1"));
+			Assert.Equal(35, PlayerProgressManager.inst.Coins);
+		}
+	}
+
+	[Fact]
+	public void PauseWithAGoalInProgressSchedulesTheCrownReminder()
+	{
+		// Begun an hour ago: the reminder comes an hour before the day's end.
+		using (var run = new HostRunner { SeedPrefs = () => { SeedGoal(2, DateTime.Now.AddHours(-1)); PlayerPrefs.SetInt("notifications", 1); } }.Begin("wait 1", "pause"))
+		{
+			Assert.InRange(Notifications.Scheduled[2000].Seconds, 86399 - 7200 - 5, 86399 - 7200);
 		}
 	}
 }

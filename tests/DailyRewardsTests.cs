@@ -48,4 +48,15 @@ public class DailyRewardsTests
 			Assert.Equal("Claim", RewardsPopup.inst.buttonText.text);
 		}
 	}
+
+	[Fact]
+	public void ClaimingDayFiveTurnsOnThreeHoursOfUnlimitedEnergy()
+	{
+		using (var run = Seeded(DateTime.Now.AddDays(-1), 5).Begin("wait 2", "tap RewardsPopup.button.onClick.Invoke", "wait 2"))
+		{
+			Assert.True(EnergyController.inst.IsEnergyUnlimited);
+			Assert.InRange(EnergyController.inst.UnlimitedEnergyTimer, 10790, 10800);
+			Assert.Equal(7, EnergyController.inst.EnergyCount);
+		}
+	}
 }

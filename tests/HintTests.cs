@@ -48,4 +48,55 @@ public class HintTests
 			Assert.Equal(5, PlayerProgressManager.inst.Coins);
 		}
 	}
+	[Fact]
+	public void CoinHintMovesAMisplacedTileToItsPlace()
+	{
+		using (var run = StartLevel1_7(20))
+		{
+			var cells = GameBoard.inst.cellsList;
+			BoardHex zero = cells[0].boardHex, six = cells[6].boardHex;
+			run.Do("tap GameView.OnHintPress", "tap GameBoard.cellsList[0].boardHex.OnClick", "wait 1");
+			Assert.Same(zero, cells[6].boardHex);
+			Assert.Same(six, cells[0].boardHex);
+			Assert.True(zero.cellInfo.hexInfo.@fixed);
+			Assert.Equal(10, PlayerProgressManager.inst.Coins);
+		}
+	}
+
+	static int Fixed()
+	{
+		return GameBoard.inst.cellsList.FindAll(c => c.boardHex != null && c.boardHex.cellInfo.hexInfo.@fixed).Count;
+	}
+
+	[Fact]
+	public void VideoHintOnlineHintsOneTileAndHidesItsButton()
+	{
+		using (var run = StartLevel1_7(20))
+		{
+			int before = Fixed();
+			Assert.True(GameView.inst.topPanel.VideoHintBtn.gameObject.activeSelf);
+			run.Do("tap GameView.OnVideoHintClick", "wait 1");
+			Assert.Equal(before + 1, Fixed());
+			Assert.Equal(1, PlayerPrefs.GetInt("video_hint_1-7", 0));
+			Assert.False(GameView.inst.topPanel.VideoHintBtn.gameObject.activeSelf);
+			Assert.Equal(20, PlayerProgressManager.inst.Coins);
+		}
+	}
+
+	[Fact]
+	public void VideoHintOfflineShowsNoInternetAndChangesNothing()
+	{
+		using (var run = StartLevel1_7(20))
+		{
+			int before = Fixed();
+			Application.internetReachability = NetworkReachability.NotReachable;
+			run.Do("tap GameView.OnVideoHintClick", "wait 1");
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Assert.Same(PopUp.inst, ViewManager.inst.CurrentPopup);
+			Assert.Contains("No internet connection.", run.Do("show"));
+			Assert.Equal(before, Fixed());
+			Assert.Equal(0, PlayerPrefs.GetInt("video_hint_1-7", 0));
+			Assert.True(GameView.inst.topPanel.VideoHintBtn.gameObject.activeSelf);
+		}
+	}
 }

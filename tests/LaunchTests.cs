@@ -6,8 +6,10 @@ public class LaunchTests
 	[Fact]
 	public void FreshStartRunsPolicyThenAdsAndSignIn()
 	{
+		string dir;
 		using (var run = HostRunner.Run("wait 1", "key Escape", "wait 1"))
 		{
+			dir = run.PrefsDir;
 			Assert.Same(PolicyPopup.inst, ViewManager.inst.CurrentPopup);
 			Assert.DoesNotContain("[ads]", run.Output);
 			run.Do("wait 5", "tap PolicyPopup.Close", "wait 2");
@@ -15,6 +17,11 @@ public class LaunchTests
 			Assert.Null(ViewManager.inst.CurrentPopup);
 			Assert.Contains("[ads] initialize", run.Output);
 			Assert.Contains("GM, userName = LocalPlayer", run.Output);
+		}
+		using (var again = HostRunner.RunIn(dir, "wait 1"))
+		{
+			Assert.Null(ViewManager.inst.CurrentPopup);
+			Assert.Contains("GM, userName = LocalPlayer", again.Output);
 		}
 	}
 

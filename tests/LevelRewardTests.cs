@@ -3,13 +3,15 @@ using Xunit;
 
 public class LevelRewardTests
 {
-	// Level 1-7 from its pack's menu: drag 0 onto 6, turn 2, 3 and 4 twice each.
-	static string[] Play1_7()
+	// A level from its pack's menu: the given commands, then each cell tapped twice.
+	static string[] Play(int view, int[] cells, params string[] moves)
 	{
-		var c = new System.Collections.Generic.List<string> { "tap LevelView[6].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2", "tap TutorialPopup.Close", "wait 1",
-			"tap GameBoard.cellsList[0].boardHex.OnBeginDrag", "tap GameBoard.cellsList[6].OnDrop", "tap BoardHex.draggingHex.OnEndDrag", "wait 1" };
-		foreach (int cell in new[] { 2, 2, 3, 3, 4, 4 })
+		var c = new System.Collections.Generic.List<string> { "tap LevelView[" + view + "].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2", "tap TutorialPopup.Close", "wait 1" };
+		c.AddRange(moves);
+		foreach (int cell in cells)
 		{
+			c.Add("tap GameBoard.cellsList[" + cell + "].boardHex.OnClick");
+			c.Add("wait 0.5");
 			c.Add("tap GameBoard.cellsList[" + cell + "].boardHex.OnClick");
 			c.Add("wait 0.5");
 		}
@@ -17,16 +19,27 @@ public class LevelRewardTests
 		return c.ToArray();
 	}
 
+	// 1-7: drag 0 onto 6, turn 2, 3 and 4 twice each.
+	static string[] Play1_7()
+	{
+		return Play(6, new[] { 2, 3, 4 }, "tap GameBoard.cellsList[0].boardHex.OnBeginDrag", "tap GameBoard.cellsList[6].OnDrop", "tap GameBoard.cellsList[0].boardHex.OnEndDrag", "wait 1");
+	}
+
+	// Pack 1's menu with its first levels done.
+	static HostRunner Done(int levels)
+	{
+		return new HostRunner { SeedPrefs = () =>
+		{
+			PlayerPrefs.SetInt("policy_popup_shown_", 1);
+			for (int i = 1; i <= levels; i++)
+				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
+		} }.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1");
+	}
+
 	[Fact]
 	public void Level1_7PaysThirtyCoinsOnceNotOnReplay()
 	{
-		var seed = new HostRunner { SeedPrefs = () =>
-		{
-			PlayerPrefs.SetInt("policy_popup_shown_", 1);
-			for (int i = 1; i <= 6; i++)
-				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
-		} };
-		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1"))
+		using (var run = Done(6))
 		{
 			int coins = PlayerProgressManager.inst.Coins;
 			run.Do(Play1_7());
@@ -40,6 +53,20 @@ public class LevelRewardTests
 			Assert.True(GameView.inst.finishPanelNormal.isActive());
 			Assert.NotSame(LevelRewardPopup.inst, ViewManager.inst.CurrentPopup);
 			Assert.Equal(coins + 30, PlayerProgressManager.inst.Coins);
+		}
+	}
+
+	[Fact]
+	public void Level1_5PaysSevenEnergyOnItsFirstFinish()
+	{
+		using (var run = Done(4))
+		{
+			int energy = EnergyController.inst.EnergyCount;
+			run.Do(Play(4, new[] { 3, 4, 5 }));
+			Assert.Same(LevelRewardPopup.inst, ViewManager.inst.CurrentPopup);
+			Assert.Equal("7", LevelRewardPopup.inst.energyText.text);
+			Assert.Equal(energy - 1 + 7, EnergyController.inst.EnergyCount);
+			Assert.Equal(1, PlayerPrefs.GetInt("level_reward_got_1-5"));
 		}
 	}
 }

@@ -38,4 +38,24 @@ public class MenuTests
 			Assert.True(run.Host.Quitted);
 		}
 	}
+
+	[Fact]
+	public void Pack2OpensOnceTenLevelsOfPack1AreDone()
+	{
+		var seed = new HostRunner { SeedPrefs = () =>
+		{
+			PlayerPrefs.SetInt("policy_popup_shown_", 1);
+			for (int i = 1; i <= 10; i++)
+			{
+				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
+			}
+		} };
+		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[1].ShowPack", "wait 1"))
+		{
+			Assert.Same(LevelsMenuView.inst, ViewManager.inst.CurrentView);
+			Assert.Equal("pack2", LevelsMenuView.inst.currentPack.packId);
+			LevelView first = run.Find<LevelView>(0);
+			Assert.Same(first.levelCurrentSprite, first.background.sprite);
+		}
+	}
 }

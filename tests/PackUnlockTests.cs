@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +39,38 @@ public class PackUnlockTests
 			Assert.Same(PaidPackPopup.inst, ViewManager.inst.CurrentPopup);
 			Assert.Equal(20, PlayerProgressManager.inst.Coins);
 			Assert.Equal(0, PlayerPrefs.GetInt("paid_pack_unlocked_pack10"));
+		}
+	}
+
+	[Fact]
+	public void FinishingPack1PlaysPack2UnlockThenTheRateRequestOnce()
+	{
+		var seed = new HostRunner { SeedPrefs = () =>
+		{
+			PlayerPrefs.SetInt("policy_popup_shown_", 1);
+			for (int i = 1; i <= 11; i++)
+			{
+				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
+			}
+		} };
+		var cmds = new List<string> { "wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1", "tap LevelView[11].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2" };
+		foreach (var d in new[] { "6 3", "13 4" })
+		{
+			string[] c = d.Split(' ');
+			cmds.AddRange(new[] { "tap GameBoard.cellsList[" + c[0] + "].boardHex.OnBeginDrag", "tap GameBoard.cellsList[" + c[1] + "].OnDrop", "tap GameBoard.cellsList[" + c[0] + "].boardHex.OnEndDrag", "wait 0.5" });
+		}
+		foreach (var t in "2 2 2 5 5 5 5 6 6 6 6 6 9 9 9 9 9".Split(' '))
+		{
+			cmds.AddRange(new[] { "tap GameBoard.cellsList[" + t + "].boardHex.OnClick", "wait 0.5" });
+		}
+		using (var run = seed.Begin(cmds.ToArray()))
+		{
+			run.Do("wait 2", "tap RewardsPopup.Close", "wait 2", "tap FinishPanel.OnNextClick", "wait 5");
+			Assert.Same(PacksMenuView.inst, ViewManager.inst.CurrentView);
+			Assert.Equal(1, PlayerPrefs.GetInt("pack_unlock_animated_pack2"));
+			Assert.Contains("[social] achievement ACHIEVEMENT_AMBER_ID 100", run.Output);
+			Assert.Same(PopUp.inst, ViewManager.inst.CurrentPopup);
+			Assert.Equal(1, PlayerPrefs.GetInt("game_rated"));
 		}
 	}
 }

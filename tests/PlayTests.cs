@@ -27,6 +27,19 @@ public class PlayTests
 			"tap GameBoard.cellsList[" + from + "].boardHex.OnEndDrag", "wait 0.5" };
 	}
 
+	// Taps those tiles in turn, then waits for the finish.
+	static string[] Taps(params int[] cells)
+	{
+		var list = new System.Collections.Generic.List<string>();
+		foreach (int c in cells)
+		{
+			list.Add("tap GameBoard.cellsList[" + c + "].boardHex.OnClick");
+			list.Add("wait 0.5");
+		}
+		list.Add("wait 2");
+		return list.ToArray();
+	}
+
 	[Fact]
 	public void Level1_1PlayedByTapsEndsOnTheFinishPanel()
 	{
@@ -58,6 +71,49 @@ public class PlayTests
 			Assert.DoesNotContain(true, two.crystalStates.Values);
 			run.Do(Drag(0, 5));
 			Assert.Contains(true, two.crystalStates.Values);
+		}
+	}
+
+	[Fact]
+	public void TapOnAMoveOnlyTileChangesNothing()
+	{
+		using (var run = StartLevel(4, 4))
+		{
+			var hex = GameBoard.inst.cellsList[0].boardHex;
+			var rotation = hex.cellInfo.hexInfo.currentRotation;
+			run.Do("tap GameBoard.cellsList[0].boardHex.OnClick", "wait 0.5");
+			Assert.Equal(rotation, hex.cellInfo.hexInfo.currentRotation);
+		}
+	}
+
+	[Fact]
+	public void NextAfterTheFullScreenAdLevelGoesOnWithoutAnAd()
+	{
+		using (var run = StartLevel(9, 9))
+		{
+			run.Do(Taps(0, 1, 1, 5));
+			Assert.Equal(1, PlayerPrefs.GetInt("level_completed_1-10", 0));
+			run.Do("tap LevelRewardPopup.Close", "wait 1");
+			Assert.Contains("[ads] no INTERSTITIAL loaded", run.Do("tap FinishPanel.OnNextClick", "wait 2"));
+			Assert.Same(LevelsMenuView.inst, ViewManager.inst.CurrentView);
+			Assert.Same(StartLevelPopup.inst, ViewManager.inst.CurrentPopup);
+			Assert.Contains("StartLevelPopup/levelText: Level 11", run.Do("show"));
+		}
+	}
+
+	[Fact]
+	public void LastLevelOfTheLastPackHidesNextAndMenuReturnsToItsPack()
+	{
+		using (var run = new HostRunner { SeedPrefs = () => { PlayerPrefs.SetInt("policy_popup_shown_", 1); PlayerPrefs.SetInt("paid_pack_unlocked_pack10", 1);
+			PlayerPrefs.SetInt("level_completed_10-1", 1); } }.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[2].ShowPack", "wait 1",
+			"tap LevelView[1].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2"))
+		{
+			run.Do(Taps(0, 0, 2, 2, 4, 4));
+			Assert.Equal("10-2", GameView.inst.currentLevel.title);
+			Assert.Equal(1, PlayerPrefs.GetInt("level_completed_10-2", 0));
+			Assert.False(GameView.inst.finishPanelNormal.NextGameBtn.gameObject.activeSelf);
+			Assert.Contains("screen Levels.pack10", run.Do("tap FinishPanel.OnMenuClick", "wait 1"));
+			Assert.Same(LevelsMenuView.inst, ViewManager.inst.CurrentView);
 		}
 	}
 }

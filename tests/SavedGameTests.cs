@@ -3,13 +3,19 @@ using Xunit;
 
 public class SavedGameTests
 {
+	// Starts 1-2 from the levels of pack1 (1-1 completed).
+	static HostRunner Start1_2()
+	{
+		return new HostRunner { SeedPrefs = () => { PlayerPrefs.SetInt("policy_popup_shown_", 1); PlayerPrefs.SetInt("level_completed_1-1", 1); } }
+			.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1", "tap LevelView[1].OpenLevel", "wait 1",
+				"tap StartLevelPopup.StartLevel", "wait 2");
+	}
+
 	[Fact]
 	public void GameSavedAtPauseComesBackTileForTileAfterARestart()
 	{
 		string saved, prefs;
-		using (var run = new HostRunner { SeedPrefs = () => { PlayerPrefs.SetInt("policy_popup_shown_", 1); PlayerPrefs.SetInt("level_completed_1-1", 1); } }
-			.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1", "tap LevelView[1].OpenLevel", "wait 1",
-				"tap StartLevelPopup.StartLevel", "wait 2"))
+		using (var run = Start1_2())
 		{
 			string start = GameBoard.inst.GetSerializedGameState();
 			run.Do("tap GameBoard.cellsList[0].boardHex.OnClick", "wait 1", "tap GameView.GamePause true", "wait 1");
@@ -23,6 +29,40 @@ public class SavedGameTests
 			Assert.Same(GameView.inst, ViewManager.inst.CurrentView);
 			Assert.Equal("1-2", GameView.inst.currentLevel.title);
 			Assert.Equal(saved, GameBoard.inst.GetSerializedGameState());
+		}
+	}
+	[Fact]
+	public void CancelOnTheSavedGamePopupGoesToThePacks()
+	{
+		string prefs;
+		using (var run = Start1_2())
+		{
+			run.Do("tap GameBoard.cellsList[0].boardHex.OnClick", "wait 1", "pause");
+			prefs = run.PrefsDir;
+		}
+		using (var run = HostRunner.RunIn(prefs, "wait 1", "tap MainMenu.ShowPacks", "wait 1"))
+		{
+			Assert.Same(PopUp.inst, ViewManager.inst.CurrentPopup);
+			run.Do("tap PopUp.CancelPress", "wait 1");
+			Assert.Same(PacksMenuView.inst, ViewManager.inst.CurrentView);
+			Assert.Null(ViewManager.inst.CurrentPopup);
+		}
+	}
+
+	[Fact]
+	public void PauseBeforeAnyMoveSavesNothing()
+	{
+		string prefs;
+		using (var run = Start1_2())
+		{
+			run.Do("tap GameView.GamePause true", "wait 1");
+			Assert.False(PlayerPrefs.HasKey("level_progress_l2"));
+			prefs = run.PrefsDir;
+		}
+		using (var run = HostRunner.RunIn(prefs, "wait 1", "tap MainMenu.ShowPacks", "wait 1"))
+		{
+			Assert.Same(PacksMenuView.inst, ViewManager.inst.CurrentView);
+			Assert.Null(ViewManager.inst.CurrentPopup);
 		}
 	}
 }

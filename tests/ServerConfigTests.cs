@@ -47,4 +47,14 @@ public class ServerConfigTests
 			Assert.Equal(Cached, PlayerPrefs.GetString("server_config"));
 		}
 	}
+
+	[Fact]
+	public void UnreadableUrlFallsBackToTheCachedText()
+	{
+		string missing = "file://" + Path.Combine(Path.GetTempPath(), "config-" + Guid.NewGuid().ToString("N") + ".json");
+		using (var run = new HostRunner { ConfigUrl = missing, SeedPrefs = () => PlayerPrefs.SetString("server_config", Cached) }.Begin("wait 1"))
+		{
+			Assert.Equal(12, ServerConfig.inst.Config.Prices.HintPrice);
+		}
+	}
 }

@@ -32,11 +32,32 @@ public class SettingsTests
 			}
 			PlayerPrefs.SetString("pack_to_animate_", "pack2");
 		} };
-		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowSettings", "wait 1", "tap PlayGamesButton.OnMouseClick", "wait 1", "key Escape", "wait 1", "tap MainMenu.ShowPacks", "wait 3"))
+		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowSettings", "wait 1", "tap PlayGamesButton.OnMouseClick", "wait 1", "key Escape", "wait 1", "tap MainMenu.ShowPacks", "wait 5"))
 		{
 			Assert.Equal(0, PlayerPrefs.GetInt("playgames"));
 			Assert.Contains("[analytics] event PackUnlocked pack2", run.Output);
 			Assert.DoesNotContain("[social] achievement ", run.Output);
+		}
+	}
+
+	[Fact]
+	public void RateGameOpensTheStoreAndStopsTheRateRequest()
+	{
+		var seed = new HostRunner { SeedPrefs = () =>
+		{
+			PlayerPrefs.SetInt("policy_popup_shown_", 1);
+			for (int i = 1; i <= 12; i++)
+			{
+				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
+			}
+			PlayerPrefs.SetString("pack_to_animate_", "pack2");
+		} };
+		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowSettings", "wait 1", "tap SettingsMenuView.RateGame", "wait 1", "key Escape", "wait 1", "tap MainMenu.ShowPacks", "wait 5"))
+		{
+			Assert.Contains("[url] market://details?id=com.privito.gm", run.Output);
+			Assert.Equal(1, PlayerPrefs.GetInt("game_rated"));
+			Assert.Contains("[social] achievement ACHIEVEMENT_AMBER_ID 100", run.Output);
+			Assert.Null(ViewManager.inst.CurrentPopup);
 		}
 	}
 }

@@ -39,4 +39,59 @@ public class ShopTests
 			Assert.Null(ViewManager.inst.CurrentPopup);
 		}
 	}
+
+	[Fact]
+	public void AcceptedOfferCreditsCoinsAndRemovesTheBanner()
+	{
+		using (var run = new HostRunner { SeedPrefs = () => PlayerPrefs.SetInt("policy_popup_shown_", 1) }
+			.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PacksMenuView.ToShop", "wait 1"))
+		{
+			int coins = PlayerProgressManager.inst.Coins;
+			StoreStandIn.AcceptNextPurchase();
+			run.Do("tap OfferPopup.Buy", "wait 2");
+			Assert.Equal(coins + 100, PlayerProgressManager.inst.Coins);
+			Assert.Equal(1, PlayerPrefs.GetInt("removed_ads"));
+			string play = run.Do("tap ShopView.Close", "wait 1", "tap PackView[0].ShowPack", "wait 1", "tap LevelView[0].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2");
+			Assert.Same(GameView.inst, ViewManager.inst.CurrentView);
+			Assert.DoesNotContain("[ads] show BANNER", play);
+		}
+	}
+
+	[Fact]
+	public void FirstTimeOfferShowsOnceAfterALevelsFinish()
+	{
+		// 1-1 replayed with no coins after 1-10: tap 1 once, 6 twice.
+		var play = new[] { "tap LevelView[0].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2", "tap TutorialPopup.Close", "wait 1",
+			"tap GameBoard.cellsList[1].boardHex.OnClick", "wait 0.5", "tap GameBoard.cellsList[6].boardHex.OnClick", "wait 0.5", "tap GameBoard.cellsList[6].boardHex.OnClick", "wait 3" };
+		var seed = new HostRunner { SeedPrefs = () =>
+		{
+			PlayerPrefs.SetInt("policy_popup_shown_", 1);
+			PlayerPrefs.SetInt("coins", 0);
+			for (int i = 1; i <= 10; i++)
+				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
+		} };
+		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1"))
+		{
+			run.Do(play);
+			Assert.Same(OfferPopup.inst, ViewManager.inst.CurrentPopup);
+			run.Do("tap OfferPopup.Later", "wait 1", "tap FinishPanel.OnMenuClick", "wait 2");
+			run.Do(play);
+			Assert.True(GameView.inst.finishPanelNormal.isActive());
+			Assert.Equal(0, PlayerProgressManager.inst.Coins);
+			Assert.Null(ViewManager.inst.CurrentPopup);
+		}
+	}
+
+	[Fact]
+	public void RestorePurchasesShowsRestoredAndChangesNothing()
+	{
+		using (var run = new HostRunner { SeedPrefs = () => PlayerPrefs.SetInt("policy_popup_shown_", 1) }.Begin("wait 1", "tap MainMenu.ShowSettings", "wait 1"))
+		{
+			int coins = PlayerProgressManager.inst.Coins;
+			run.Do("tap SettingsMenuView.RestorePurchases", "wait 1");
+			Assert.Equal(Localization.GetText("settings_purchasesRestored"), PopUp.inst.messageText.text);
+			Assert.Equal(coins, PlayerProgressManager.inst.Coins);
+			Assert.Equal(0, PlayerPrefs.GetInt("removed_ads"));
+		}
+	}
 }

@@ -3,15 +3,15 @@ using Xunit;
 
 public class TimedLevelTests
 {
-	// Pack1 and 2-1 … 2-10 completed, 20 coins; starts 2-11 (timed, 30 s) and lets the time run out.
-	static HostRunner TimeOut()
+	// Pack1 and 2-1 … 2-10 completed, that many coins; starts 2-11 (timed, 30 s) and lets the time run out.
+	static HostRunner TimeOut(int coins = 20)
 	{
 		return new HostRunner
 		{
 			SeedPrefs = () =>
 			{
 				PlayerPrefs.SetInt("policy_popup_shown_", 1);
-				PlayerPrefs.SetInt("coins", 20);
+				PlayerPrefs.SetInt("coins", coins);
 				for (int i = 1; i <= 12; i++)
 				{
 					PlayerPrefs.SetInt("level_completed_1-" + i, 1);
@@ -51,6 +51,18 @@ public class TimedLevelTests
 			Assert.False(PlayerPrefs.HasKey("level_progress_l23"));
 			Assert.Same(LevelsMenuView.inst, ViewManager.inst.CurrentView);
 			Assert.Same(StartLevelPopup.inst, ViewManager.inst.CurrentPopup);
+		}
+	}
+	[Fact]
+	public void TimeOutContinueWithoutCoinsOpensTheShop()
+	{
+		using (var run = TimeOut(0))
+		{
+			run.Do("tap LevelTimePopup.Continue", "wait 1");
+			Assert.Same(ShopView.inst, ViewManager.inst.CurrentView);
+			Assert.Equal(0, PlayerPrefs.GetInt("continue_use_2-11", 0));
+			Assert.Equal(0, PlayerPrefs.GetInt("level_fails_2-11", 0));
+			Assert.True(GameView.inst.gameCountdown <= 0f);
 		}
 	}
 }
