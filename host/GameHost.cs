@@ -265,7 +265,7 @@ namespace Host
 
 		static string Describe(object o)
 		{
-			return o == null || (o is UnityEngine.Object && (UnityEngine.Object)o == null) ? "none" : o.GetType().Name;
+			return SceneBuilder.IsNull(o) ? "none" : o.GetType().Name;
 		}
 
 		static IEnumerable<GameObject> Roots()
@@ -296,8 +296,8 @@ namespace Host
 		/// <summary>The i-th active object of a type, in the order they were made.</summary>
 		public T Find<T>(int index = 0) where T : UnityEngine.Object
 		{
-			var list = PathResolver.ActiveInstances(typeof(T));
-			return index < list.Count ? (T)list[index] : null;
+			var list = UnityEngine.Object.FindObjectsOfType(typeof(T));
+			return index < list.Length ? (T)list[index] : null;
 		}
 
 		public void Dispose()

@@ -98,26 +98,6 @@ namespace Host
 			return null;
 		}
 
-		/// <summary>The live objects of a type that are active in the scene, in the order they were made.</summary>
-		public static List<UnityEngine.Object> ActiveInstances(Type t)
-		{
-			var result = new List<UnityEngine.Object>();
-			foreach (var o in EngineRuntime.AllObjects)
-			{
-				if (o == null || !t.IsInstanceOfType(o))
-				{
-					continue;
-				}
-				var c = o as Component;
-				var go = o as GameObject;
-				if ((c != null && c.gameObject.activeInHierarchy) || (go != null && go.activeInHierarchy))
-				{
-					result.Add(o);
-				}
-			}
-			return result;
-		}
-
 		static object Head(Segment head, out Type type, out int consumed)
 		{
 			type = FindType(head.Name);
@@ -129,11 +109,11 @@ namespace Host
 			if (head.Indexes.Count > 0 && typeof(UnityEngine.Object).IsAssignableFrom(type))
 			{
 				int i = int.Parse(head.Indexes[0], CultureInfo.InvariantCulture);
-				var list = ActiveInstances(type);
+				var list = UnityEngine.Object.FindObjectsOfType(type);
 				consumed = 1;
-				if (i < 0 || i >= list.Count)
+				if (i < 0 || i >= list.Length)
 				{
-					throw new PathException("no active " + head.Name + "[" + i + "] (" + list.Count + " active)");
+					throw new PathException("no active " + head.Name + "[" + i + "] (" + list.Length + " active)");
 				}
 				return list[i];
 			}
@@ -141,27 +121,21 @@ namespace Host
 			{
 				var p = type.GetProperty("inst", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy);
 				var v = p == null ? null : p.GetValue(null);
-				if (!IsNull(v))
+				if (!SceneBuilder.IsNull(v))
 				{
 					return v;
 				}
 			}
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type))
 			{
-				var list = ActiveInstances(type);
-				if (list.Count > 0)
+				var list = UnityEngine.Object.FindObjectsOfType(type);
+				if (list.Length > 0)
 				{
 					return list[0];
 				}
 			}
 			// No object: the head may still reach the type's static members.
 			return null;
-		}
-
-		static bool IsNull(object v)
-		{
-			var o = v as UnityEngine.Object;
-			return v == null || (o is UnityEngine.Object && o == null);
 		}
 
 		static object Member(object target, Type type, string name, string path)
@@ -233,7 +207,7 @@ namespace Host
 			{
 				throw new PathException("no " + segs[0].Name + " in the scene");
 			}
-			if (!IsNull(cur))
+			if (!SceneBuilder.IsNull(cur))
 			{
 				type = cur.GetType();
 			}
@@ -263,7 +237,7 @@ namespace Host
 
 		static object Need(object v, string walked)
 		{
-			if (IsNull(v))
+			if (SceneBuilder.IsNull(v))
 			{
 				throw new PathException(walked + " is null");
 			}
@@ -375,8 +349,7 @@ namespace Host
 			{
 				return "null";
 			}
-			var o = v as UnityEngine.Object;
-			if (o is UnityEngine.Object && o == null)
+			if (SceneBuilder.IsNull(v))
 			{
 				return "null (destroyed)";
 			}

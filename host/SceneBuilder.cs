@@ -295,7 +295,8 @@ namespace Host
 			}
 		}
 
-		static bool IsNull(object v)
+		// Null, or an engine object that was destroyed.
+		public static bool IsNull(object v)
 		{
 			var o = v as UnityEngine.Object;
 			return v == null || (o is UnityEngine.Object && o == null);

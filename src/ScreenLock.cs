@@ -32,11 +32,6 @@ public class ScreenLock : Singleton<ScreenLock>
 		get { return locked || alpha > 0f || targetAlpha > 0f; }
 	}
 
-	public float FadeAlpha
-	{
-		get { return alpha; }
-	}
-
 	public void Activate(bool showIndicator = true)
 	{
 		locked = true;

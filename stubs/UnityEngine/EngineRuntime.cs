@@ -27,14 +27,6 @@ namespace UnityEngine
 			get { return objects.FindAll(o => !o.destroyed); }
 		}
 
-		public static List<T> FindAll<T>(bool includeInactive) where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in Find(typeof(T), includeInactive))
-				list.Add((T)o);
-			return list;
-		}
-
 		public static void Reset()
 		{
 			foreach (Object o in objects)
@@ -325,7 +317,7 @@ namespace UnityEngine
 				bool engine = t.Namespace == "UnityEngine" || (t.Namespace ?? "").StartsWith("UnityEngine.");
 				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || !Copyable(f.FieldType))
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !Copyable(f.FieldType))
 						continue;
 					if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
 						continue;

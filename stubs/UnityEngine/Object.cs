@@ -94,10 +94,6 @@ namespace UnityEngine
 			EngineRuntime.DestroyNow(obj);
 		}
 
-		public static void DontDestroyOnLoad(Object target)
-		{
-		}
-
 		public static Object Instantiate(Object original)
 		{
 			return Cloner.Clone(original, null);
@@ -152,19 +148,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			return FindObjectsOfType<T>(false);
-		}
-
-		public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in EngineRuntime.Find(typeof(T), includeInactive))
-				list.Add((T)o);
-			return list.ToArray();
-		}
-
+		/// The live objects of a type that are active in the scene, in the order they were made.
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			return new List<Object>(EngineRuntime.Find(type, false)).ToArray();

@@ -11,11 +11,8 @@ namespace BraviNor.PlatformUtils
 	{
 		public static readonly Dictionary<int, (long Seconds, string Message)> Scheduled = new Dictionary<int, (long Seconds, string Message)>();
 
-		public static bool Registered { get; private set; }
-
 		public static void RegisterForNotifications()
 		{
-			Registered = true;
 			Console.WriteLine("[notifications] register");
 		}
 
