@@ -9,10 +9,7 @@ public class DailyGoalTests
 	static void SeedGoal(int passed, DateTime start)
 	{
 		PlayerPrefs.SetInt("policy_popup_shown_", 1);
-		for (int i = 1; i <= 3; i++)
-		{
-			PlayerPrefs.SetInt("level_completed_1-" + i, 1);
-		}
+		HostRunner.SeedCompleted(1, 3);
 		PlayerPrefs.SetInt("DGPassedLevs", passed);
 		PlayerPrefsUtils.SetDateTime("DGStart", start);
 	}

@@ -12,10 +12,7 @@ public class HintTests
 			{
 				PlayerPrefs.SetInt("policy_popup_shown_", 1);
 				PlayerPrefs.SetInt("coins", coins);
-				for (int i = 1; i <= 6; i++)
-				{
-					PlayerPrefs.SetInt("level_completed_1-" + i, 1);
-				}
+				HostRunner.SeedCompleted(1, 6);
 			}
 		}.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1",
 			"tap LevelView[6].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2",

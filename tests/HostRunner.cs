@@ -67,6 +67,15 @@ public sealed class HostRunner : IDisposable
 		return sb.ToString();
 	}
 
+	/// <summary>Seeds the first count levels of a pack ("1" for 1-1 …) as completed.</summary>
+	public static void SeedCompleted(int pack, int count)
+	{
+		for (int i = 1; i <= count; i++)
+		{
+			UnityEngine.PlayerPrefs.SetInt("level_completed_" + pack + "-" + i, 1);
+		}
+	}
+
 	/// <summary>The i-th active object of a type, in the order they were made.</summary>
 	public T Find<T>(int index = 0) where T : UnityEngine.Object
 	{

@@ -31,8 +31,7 @@ public class LevelRewardTests
 		return new HostRunner { SeedPrefs = () =>
 		{
 			PlayerPrefs.SetInt("policy_popup_shown_", 1);
-			for (int i = 1; i <= levels; i++)
-				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
+			HostRunner.SeedCompleted(1, levels);
 		} }.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1");
 	}
 

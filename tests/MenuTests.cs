@@ -45,10 +45,7 @@ public class MenuTests
 		var seed = new HostRunner { SeedPrefs = () =>
 		{
 			PlayerPrefs.SetInt("policy_popup_shown_", 1);
-			for (int i = 1; i <= 10; i++)
-			{
-				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
-			}
+			HostRunner.SeedCompleted(1, 10);
 		} };
 		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[1].ShowPack", "wait 1"))
 		{

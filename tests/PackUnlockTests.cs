@@ -48,10 +48,7 @@ public class PackUnlockTests
 		var seed = new HostRunner { SeedPrefs = () =>
 		{
 			PlayerPrefs.SetInt("policy_popup_shown_", 1);
-			for (int i = 1; i <= 11; i++)
-			{
-				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
-			}
+			HostRunner.SeedCompleted(1, 11);
 		} };
 		var cmds = new List<string> { "wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1", "tap LevelView[11].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2" };
 		foreach (var d in new[] { "6 3", "13 4" })

@@ -11,10 +11,7 @@ public class PlayTests
 			SeedPrefs = () =>
 			{
 				PlayerPrefs.SetInt("policy_popup_shown_", 1);
-				for (int i = 1; i <= completed; i++)
-				{
-					PlayerPrefs.SetInt("level_completed_1-" + i, 1);
-				}
+				HostRunner.SeedCompleted(1, completed);
 			}
 		}.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1",
 			"tap LevelView[" + index + "].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2",

@@ -22,10 +22,7 @@ public class ServerConfigTests
 		var seed = (Action)(() =>
 		{
 			PlayerPrefs.SetInt("policy_popup_shown_", 1);
-			for (int i = 1; i <= 6; i++)
-			{
-				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
-			}
+			HostRunner.SeedCompleted(1, 6);
 		});
 		using (var run = new HostRunner { ConfigUrl = ConfigFile(text), SeedPrefs = seed }.Begin(
 			"wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1",

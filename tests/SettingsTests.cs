@@ -3,6 +3,18 @@ using Xunit;
 
 public class SettingsTests
 {
+	// Pack1 done and pack2's unlock pending: one tap in the settings, then back to the packs, where
+	// the unlock plays.
+	static HostRunner SettingThenPack2Unlock(string tap)
+	{
+		return new HostRunner { SeedPrefs = () =>
+		{
+			PlayerPrefs.SetInt("policy_popup_shown_", 1);
+			HostRunner.SeedCompleted(1, 12);
+			PlayerPrefs.SetString("pack_to_animate_", "pack2");
+		} }.Begin("wait 1", "tap MainMenu.ShowSettings", "wait 1", tap, "wait 1", "key Escape", "wait 1", "tap MainMenu.ShowPacks", "wait 5");
+	}
+
 	[Fact]
 	public void SoundSwitchedOffStaysOffAfterRestart()
 	{
@@ -23,16 +35,7 @@ public class SettingsTests
 	[Fact]
 	public void PlayGamesOffReportsNoAchievementOnPackUnlock()
 	{
-		var seed = new HostRunner { SeedPrefs = () =>
-		{
-			PlayerPrefs.SetInt("policy_popup_shown_", 1);
-			for (int i = 1; i <= 12; i++)
-			{
-				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
-			}
-			PlayerPrefs.SetString("pack_to_animate_", "pack2");
-		} };
-		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowSettings", "wait 1", "tap PlayGamesButton.OnMouseClick", "wait 1", "key Escape", "wait 1", "tap MainMenu.ShowPacks", "wait 5"))
+		using (var run = SettingThenPack2Unlock("tap PlayGamesButton.OnMouseClick"))
 		{
 			Assert.Equal(0, PlayerPrefs.GetInt("playgames"));
 			Assert.Contains("[analytics] event PackUnlocked pack2", run.Output);
@@ -43,16 +46,7 @@ public class SettingsTests
 	[Fact]
 	public void RateGameOpensTheStoreAndStopsTheRateRequest()
 	{
-		var seed = new HostRunner { SeedPrefs = () =>
-		{
-			PlayerPrefs.SetInt("policy_popup_shown_", 1);
-			for (int i = 1; i <= 12; i++)
-			{
-				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
-			}
-			PlayerPrefs.SetString("pack_to_animate_", "pack2");
-		} };
-		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowSettings", "wait 1", "tap SettingsMenuView.RateGame", "wait 1", "key Escape", "wait 1", "tap MainMenu.ShowPacks", "wait 5"))
+		using (var run = SettingThenPack2Unlock("tap SettingsMenuView.RateGame"))
 		{
 			Assert.Contains("[url] market://details?id=com.privito.gm", run.Output);
 			Assert.Equal(1, PlayerPrefs.GetInt("game_rated"));

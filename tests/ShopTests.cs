@@ -67,8 +67,7 @@ public class ShopTests
 		{
 			PlayerPrefs.SetInt("policy_popup_shown_", 1);
 			PlayerPrefs.SetInt("coins", 0);
-			for (int i = 1; i <= 10; i++)
-				PlayerPrefs.SetInt("level_completed_1-" + i, 1);
+			HostRunner.SeedCompleted(1, 10);
 		} };
 		using (var run = seed.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1"))
 		{

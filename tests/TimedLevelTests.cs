@@ -12,14 +12,8 @@ public class TimedLevelTests
 			{
 				PlayerPrefs.SetInt("policy_popup_shown_", 1);
 				PlayerPrefs.SetInt("coins", coins);
-				for (int i = 1; i <= 12; i++)
-				{
-					PlayerPrefs.SetInt("level_completed_1-" + i, 1);
-				}
-				for (int i = 1; i <= 10; i++)
-				{
-					PlayerPrefs.SetInt("level_completed_2-" + i, 1);
-				}
+				HostRunner.SeedCompleted(1, 12);
+				HostRunner.SeedCompleted(2, 10);
 			}
 		}.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[1].ShowPack", "wait 1",
 			"tap LevelView[10].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 31");
