@@ -4,7 +4,6 @@ namespace Com.Google.Android.Gms.Common.Api
 {
 	public class Status
 	{
-		public int StatusCode;
 	}
 
 	public class GoogleApiClient
@@ -21,7 +20,6 @@ namespace Com.Google.Android.Gms.Games.Stats
 {
 	public interface PlayerStats
 	{
-		int getNumberOfPurchases();
 	}
 
 	public class Stats_LoadPlayerStatsResultObject
@@ -33,6 +31,5 @@ namespace Com.Google.Android.Gms.Games.Multiplayer
 {
 	public interface Participant
 	{
-		string getParticipantId();
 	}
 }
