@@ -281,7 +281,7 @@ namespace Host
 				var pt = ps[i].ParameterType;
 				if (typeof(BaseEventData).IsAssignableFrom(pt))
 				{
-					values[i] = new PointerEventData(EventSystem.current);
+					values[i] = new PointerEventData(null);
 				}
 				else if (a < args.Length)
 				{

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Host
@@ -96,9 +95,8 @@ namespace Host
 			blankSprite = Blank.NewSprite("blank");
 			blankFont = Blank.NewFont("blank");
 
-			// The scene's camera and event system.
+			// The scene's camera.
 			NewObject("Main Camera", null).AddComponent<Camera>();
-			EventSystem.current = NewObject("EventSystem", null).AddComponent<EventSystem>();
 
 			var all = new List<Type>();
 			foreach (var name in Controllers.Concat(Views).Concat(Popups).Concat(Overlays))

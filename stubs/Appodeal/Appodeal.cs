@@ -10,7 +10,6 @@ namespace AppodealAds.Unity.Api
 {
 	public static class Appodeal
 	{
-		public const int NONE = 0;
 		public const int INTERSTITIAL = 1;
 		public const int BANNER = 4;
 		public const int BANNER_BOTTOM = 8;

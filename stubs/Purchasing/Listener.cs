@@ -7,27 +7,19 @@ namespace UnityEngine.Purchasing
 {
 	public enum InitializationFailureReason
 	{
-		PurchasingUnavailable,
 		NoProductsAvailable,
-		AppNotKnown
 	}
 
 	public enum PurchaseFailureReason
 	{
-		PurchasingUnavailable,
-		ExistingPurchasePending,
-		ProductUnavailable,
-		SignatureInvalid,
 		UserCancelled,
 		PaymentDeclined,
-		DuplicateTransaction,
 		Unknown
 	}
 
 	public enum PurchaseProcessingResult
 	{
 		Complete,
-		Pending
 	}
 
 	public class PurchaseEventArgs
@@ -52,7 +44,6 @@ namespace UnityEngine.Purchasing
 	{
 		ProductCollection products { get; }
 		void InitiatePurchase(Product product);
-		void InitiatePurchase(string productId);
 	}
 
 	public interface IExtensionProvider

@@ -10,7 +10,6 @@ namespace UnityEngine.Purchasing
 	{
 		Consumable,
 		NonConsumable,
-		Subscription
 	}
 
 	public class ProductDefinition
@@ -31,7 +30,6 @@ namespace UnityEngine.Purchasing
 	{
 		public string localizedPriceString { get; private set; }
 		public string localizedTitle { get; private set; }
-		public string localizedDescription { get; private set; }
 		public string isoCurrencyCode { get; private set; }
 		public decimal localizedPrice { get; private set; }
 
@@ -39,7 +37,6 @@ namespace UnityEngine.Purchasing
 		{
 			localizedPriceString = priceString;
 			localizedTitle = title;
-			localizedDescription = description;
 			isoCurrencyCode = currencyCode;
 			localizedPrice = price;
 		}

@@ -77,11 +77,6 @@ namespace UnityEngine.Purchasing
 			get { return definitions; }
 		}
 
-		public ConfigurationBuilder AddProduct(string id, ProductType type)
-		{
-			return AddProduct(id, type, null);
-		}
-
 		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
 		{
 			string storeId = storeIDs == null ? null : storeIDs.Select(kv => kv.Value).FirstOrDefault();
@@ -126,11 +121,6 @@ namespace UnityEngine.Purchasing
 		public T GetExtension<T>() where T : IStoreExtension
 		{
 			return this is T ? (T)(object)this : default(T);
-		}
-
-		public void InitiatePurchase(string productId)
-		{
-			InitiatePurchase(collection.WithID(productId));
 		}
 
 		public void InitiatePurchase(Product product)

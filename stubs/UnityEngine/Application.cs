@@ -1,37 +1,19 @@
-// Stand-in for UnityEngine.Application, NetworkReachability and RuntimePlatform: the app's
+// Stand-in for UnityEngine.Application and NetworkReachability: the app's
 // settings, opening addresses (printed) and quitting (tells the host).
 namespace UnityEngine
 {
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork,
-	}
-
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
 	}
 
 	public static class Application
 	{
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static string version { get; set; } = "1.0";
 		public static bool isEditor
 		{
 			get { return false; }
-		}
-		public static RuntimePlatform platform
-		{
-			get { return RuntimePlatform.Android; }
 		}
 		public static int targetFrameRate { get; set; } = -1;
 

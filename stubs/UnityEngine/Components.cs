@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public bool mute { get; set; }
 		public bool loop { get; set; }
 		public bool isPlaying { get; private set; }
 		bool paused;
@@ -27,11 +26,6 @@ namespace UnityEngine
 		}
 
 		public void PlayOneShot(AudioClip clip)
-		{
-			Print("play", clip);
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			Print("play", clip);
 		}
@@ -81,18 +75,12 @@ namespace UnityEngine
 		{
 			return new Vector3(position.x, position.y, transform.position.z + position.z);
 		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			return new Vector3(position.x, position.y, position.z - transform.position.z);
-		}
 	}
 
 	public sealed class ParticleSystem : Component
 	{
 		[SerializeField] float shapeRadius = 1f;
 		[SerializeField] Color startColor = Color.white;
-		public bool isPlaying { get; private set; }
 
 		public ShapeModule shape
 		{
@@ -102,16 +90,6 @@ namespace UnityEngine
 		public MainModule main
 		{
 			get { return new MainModule(this); }
-		}
-
-		public void Play()
-		{
-			isPlaying = true;
-		}
-
-		public void Stop()
-		{
-			isPlaying = false;
 		}
 
 		/// Writes go through to the particle system, as in Unity.
@@ -166,7 +144,6 @@ namespace UnityEngine
 	public sealed class CanvasGroup : Behaviour
 	{
 		[SerializeField] float m_Alpha = 1f;
-		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
 
 		public float alpha

@@ -29,7 +29,6 @@ namespace UnityEngine
 		internal static readonly List<Coroutine> running = new List<Coroutine>();
 
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
 		internal string methodName;
 		internal bool done;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -50,7 +49,7 @@ namespace UnityEngine
 			}
 			if (routine == null)
 				return null;
-			Coroutine c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+			Coroutine c = new Coroutine { owner = owner, methodName = methodName };
 			c.stack.Push(routine);
 			running.Add(c);
 			c.Step();

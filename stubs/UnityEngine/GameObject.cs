@@ -9,10 +9,6 @@ namespace UnityEngine
 		[NonSerialized] internal readonly List<Component> components = new List<Component>();
 		[NonSerialized] internal bool active = true;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name) : this(name, true)
 		{
 		}
@@ -36,11 +32,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return (Transform)components[0]; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		public bool activeSelf
@@ -81,10 +72,6 @@ namespace UnityEngine
 					MakeRect();
 				return transform;
 			}
-			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null)
-						AddComponent(req);
 			if (type.Namespace != null && type.Namespace.StartsWith("UnityEngine.UI"))
 				MakeRect();
 			Component c = (Component)Activator.CreateInstance(type, true);
@@ -137,28 +124,6 @@ namespace UnityEngine
 				if (c is T t && !c.destroyed)
 					list.Add(t);
 			return list.ToArray();
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			T[] all = GetComponentsInChildren<T>(includeInactive);
-			return all.Length > 0 ? all[0] : default;
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			List<T> list = new List<T>();
-			Collect(this, list, includeInactive);
-			return list.ToArray();
-		}
-
-		static void Collect<T>(GameObject go, List<T> list, bool includeInactive)
-		{
-			if (!includeInactive && !go.activeInHierarchy)
-				return;
-			list.AddRange(go.GetComponents<T>());
-			foreach (Transform ch in go.transform.children)
-				Collect(ch.gameObject, list, includeInactive);
 		}
 	}
 }

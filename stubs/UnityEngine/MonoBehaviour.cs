@@ -26,24 +26,9 @@ namespace UnityEngine
 			return go.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return go.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return go.GetComponents<T>();
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			return go.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			return go.GetComponentsInChildren<T>(includeInactive);
 		}
 	}
 
@@ -116,11 +101,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName)
 		{
 			Coroutine.Stop(this, c => c.methodName == methodName);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Coroutine.Stop(this, c => c.root == routine);
 		}
 
 		public void StopCoroutine(Coroutine routine)

@@ -94,51 +94,14 @@ namespace UnityEngine
 			EngineRuntime.DestroyNow(obj);
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Clone(original, null);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Cloner.Clone(original, null);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return Instantiate(original, parent, false);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Cloner.Clone(original, parent, worldPositionStays);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			T clone = (T)Cloner.Clone(original, null);
-			Transform t = clone is GameObject g ? g.transform : clone is Component c ? c.transform : null;
-			if (t != null)
-			{
-				t.position = position;
-				t.rotation = rotation;
-			}
-			return clone;
-		}
-
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			return (T)FindObjectOfType(typeof(T), false);
-		}
-
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T), includeInactive);
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			return FindObjectOfType(type, false);
 		}
 
 		public static Object FindObjectOfType(Type type, bool includeInactive)

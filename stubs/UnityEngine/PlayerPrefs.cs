@@ -74,11 +74,6 @@ namespace UnityEngine
 			values.Remove(key);
 		}
 
-		public static void DeleteAll()
-		{
-			values.Clear();
-		}
-
 		public static void SetInt(string key, int value)
 		{
 			values[key] = value;

@@ -2,18 +2,12 @@
 // Load reads Resources/<path>.<any extension> under the program's folder; missing loads as null.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
 	public static class Resources
 	{
 		public static string RootFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
-
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
 
 		public static T Load<T>(string path) where T : Object
 		{
@@ -61,23 +55,9 @@ namespace UnityEngine
 	{
 		readonly byte[] data;
 
-		public TextAsset() : this("")
-		{
-		}
-
-		public TextAsset(string text)
-		{
-			data = Encoding.UTF8.GetBytes(text ?? "");
-		}
-
 		internal TextAsset(byte[] bytes)
 		{
 			data = bytes;
-		}
-
-		public byte[] bytes
-		{
-			get { return data; }
 		}
 
 		public string text
@@ -112,11 +92,6 @@ namespace UnityEngine
 		}
 
 		public Rect textureRect { get; private set; }
-
-		public Rect rect
-		{
-			get { return textureRect; }
-		}
 	}
 
 	public class AudioClip : Object

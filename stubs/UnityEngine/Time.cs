@@ -1,28 +1,17 @@
 // Stand-in for UnityEngine.Time and UnityEngine.Screen: game time from the host's frames, and the
 // screen size that the host sets.
-using System.Diagnostics;
-
 namespace UnityEngine
 {
 	public static class Time
 	{
-		static readonly Stopwatch clock = Stopwatch.StartNew();
-
 		public static float deltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
 
-		public static float realtimeSinceStartup
-		{
-			get { return (float)clock.Elapsed.TotalSeconds; }
-		}
-
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt;
 			unscaledTime += dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
@@ -31,7 +20,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			deltaTime = time = unscaledDeltaTime = unscaledTime = 0f;
+			deltaTime = time = unscaledTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 		}

@@ -80,11 +80,6 @@ namespace UnityEngine
 			return children.ToArray().GetEnumerator();
 		}
 
-		public int GetSiblingIndex()
-		{
-			return parentT == null ? 0 : parentT.children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (parentT is null)
@@ -97,11 +92,6 @@ namespace UnityEngine
 		public void SetAsLastSibling()
 		{
 			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
 		}
 
 		public Vector3 localPosition
@@ -165,12 +155,6 @@ namespace UnityEngine
 			set { lr = Quaternion.Euler(value); }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public void Rotate(Vector3 eulers)
 		{
 			lr = lr * Quaternion.Euler(eulers);
@@ -207,12 +191,6 @@ namespace UnityEngine
 			set { size = value; }
 		}
 
-		public Vector2 pivot
-		{
-			get { return pv; }
-			set { pv = value; }
-		}
-
 		/// Anchors sit at the parent's centre here, so the anchored position is the local x and y.
 		public Vector2 anchoredPosition
 		{
@@ -223,18 +201,6 @@ namespace UnityEngine
 		public Rect rect
 		{
 			get { return new Rect(-pv.x * size.x, -pv.y * size.y, size.x, size.y); }
-		}
-
-		public Vector2 offsetMin
-		{
-			get { Vector2 a = anchoredPosition; return new Vector2(a.x - size.x * pv.x, a.y - size.y * pv.y); }
-			set
-			{
-				Vector2 cur = offsetMin, a = anchoredPosition;
-				float dx = value.x - cur.x, dy = value.y - cur.y;
-				size = new Vector2(size.x - dx, size.y - dy);
-				anchoredPosition = new Vector2(a.x + dx * (1f - pv.x), a.y + dy * (1f - pv.y));
-			}
 		}
 
 		public Vector2 offsetMax

@@ -17,15 +17,12 @@ namespace UnityEngine
 		string err;
 		bool finished;
 
-		public string url { get; }
-
 		public WWW(string url) : this(url, null)
 		{
 		}
 
 		public WWW(string url, byte[] postData)
 		{
-			this.url = url;
 			Uri uri;
 			if (url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
 			{
@@ -81,11 +78,6 @@ namespace UnityEngine
 				finished = true;
 			}
 			return true;
-		}
-
-		public bool isDone
-		{
-			get { return finished || task.IsCompleted; }
 		}
 
 		public string error

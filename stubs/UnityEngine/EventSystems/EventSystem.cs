@@ -4,6 +4,5 @@ namespace UnityEngine.EventSystems
 {
 	public class EventSystem : UIBehaviour
 	{
-		public static EventSystem current { get; set; }
 	}
 }

@@ -5,16 +5,8 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
-		public static void InitState(int seed) { rng = new System.Random(seed); }
-
 		// A float in [0, 1].
 		public static float value { get { return (float)rng.NextDouble(); } }
-
-		// Both ends included.
-		public static float Range(float min, float max)
-		{
-			return min + (max - min) * (float)rng.NextDouble();
-		}
 
 		// max excluded; an empty range gives min.
 		public static int Range(int min, int max)

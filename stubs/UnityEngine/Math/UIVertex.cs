@@ -7,19 +7,6 @@ namespace UnityEngine
 	public struct UIVertex
 	{
 		public Vector3 position;
-		public Vector3 normal;
 		public Color32 color;
-		public Vector2 uv0;
-
-		public static UIVertex simpleVert
-		{
-			get
-			{
-				UIVertex v = new UIVertex();
-				v.normal = Vector3.back;
-				v.color = new Color32(255, 255, 255, 255);
-				return v;
-			}
-		}
 	}
 }

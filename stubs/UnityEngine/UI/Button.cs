@@ -1,11 +1,10 @@
-// Stands in for part of the Unity engine: UnityEngine.UI.Button, whose click runs its onClick listeners.
+// Stands in for part of the Unity engine: UnityEngine.UI.Button, whose onClick holds its click listeners.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Button : Selectable, IPointerClickHandler
+	public class Button : Selectable
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent {}
@@ -13,13 +12,5 @@ namespace UnityEngine.UI
 		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-
-		// A click reaches the listeners only while the button is active and interactable.
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (!IsActive() || !IsInteractable())
-				return;
-			m_OnClick.Invoke();
-		}
 	}
 }

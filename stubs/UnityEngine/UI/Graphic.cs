@@ -7,14 +7,11 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		[SerializeField] Color m_Color = Color.white;
-		[SerializeField] bool m_RaycastTarget = true;
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 
 		// Nothing is drawn here, so there is no mesh to rebuild.
 		public virtual void SetVerticesDirty() {}
-		public virtual void SetAllDirty() { SetVerticesDirty(); }
 	}
 }

@@ -10,29 +10,6 @@ namespace UnityEngine.UI
 		[SerializeField] RectTransform m_Content;
 		[SerializeField] RectTransform m_Viewport;
 		Vector2 m_Normalized = new Vector2(0f, 1f);
-		Vector2 m_Velocity;
-
-		public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-		public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-		public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-
-		public Vector2 normalizedPosition
-		{
-			get { return m_Normalized; }
-			set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-		}
-
-		public float horizontalNormalizedPosition
-		{
-			get { return m_Normalized.x; }
-			set
-			{
-				m_Normalized.x = Mathf.Clamp01(value);
-				Vector2 hidden = Hidden();
-				if (m_Content != null)
-					m_Content.anchoredPosition = new Vector2(-m_Normalized.x * hidden.x, m_Content.anchoredPosition.y);
-			}
-		}
 
 		public float verticalNormalizedPosition
 		{
@@ -45,8 +22,6 @@ namespace UnityEngine.UI
 					m_Content.anchoredPosition = new Vector2(m_Content.anchoredPosition.x, (1f - m_Normalized.y) * hidden.y);
 			}
 		}
-
-		public void StopMovement() { m_Velocity = Vector2.zero; }
 
 		// How much of the content lies outside the view, on each axis.
 		Vector2 Hidden()

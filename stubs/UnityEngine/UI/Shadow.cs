@@ -22,12 +22,6 @@ namespace UnityEngine.UI
 			set { m_EffectDistance = value; Dirty(); }
 		}
 
-		public bool useGraphicAlpha
-		{
-			get { return m_UseGraphicAlpha; }
-			set { m_UseGraphicAlpha = value; Dirty(); }
-		}
-
 		void Dirty()
 		{
 			Graphic g = graphic;

@@ -10,9 +10,6 @@ namespace UnityEngine.UI
 		readonly List<UIVertex> m_Verts = new List<UIVertex>();
 		readonly List<int> m_Indices = new List<int>();
 
-		public int currentVertCount { get { return m_Verts.Count; } }
-		public int currentIndexCount { get { return m_Indices.Count; } }
-
 		public void Clear()
 		{
 			m_Verts.Clear();
@@ -21,35 +18,11 @@ namespace UnityEngine.UI
 
 		public void Dispose() { Clear(); }
 
-		public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = m_Verts[i]; }
-		public void SetUIVertex(UIVertex vertex, int i) { m_Verts[i] = vertex; }
-
-		public void AddVert(UIVertex v) { m_Verts.Add(v); }
-
-		public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
-		{
-			UIVertex v = UIVertex.simpleVert;
-			v.position = position;
-			v.color = color;
-			v.uv0 = uv0;
-			m_Verts.Add(v);
-		}
-
 		public void AddTriangle(int idx0, int idx1, int idx2)
 		{
 			m_Indices.Add(idx0);
 			m_Indices.Add(idx1);
 			m_Indices.Add(idx2);
-		}
-
-		// Four corners, as two triangles.
-		public void AddUIVertexQuad(UIVertex[] verts)
-		{
-			int start = m_Verts.Count;
-			for (int i = 0; i < 4; i++)
-				m_Verts.Add(verts[i]);
-			AddTriangle(start, start + 1, start + 2);
-			AddTriangle(start + 2, start + 3, start);
 		}
 
 		// Every triangle's three vertices in turn, shared vertices repeated.
