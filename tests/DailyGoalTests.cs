@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Bravinor;
 using BraviNor.PlatformUtils;
 using UnityEngine;
@@ -15,10 +16,9 @@ public class DailyGoalTests
 	}
 
 	// 1-4 from the start, solved by two drags: 2 onto 6, then 0 onto 5.
-	static readonly string[] Play1_4 = { "wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1",
-		"tap LevelView[3].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2", "tap TutorialPopup.Close", "wait 1",
-		"tap GameBoard.cellsList[2].boardHex.OnBeginDrag", "tap GameBoard.cellsList[6].OnDrop", "tap GameBoard.cellsList[2].boardHex.OnEndDrag", "wait 0.5",
-		"tap GameBoard.cellsList[0].boardHex.OnBeginDrag", "tap GameBoard.cellsList[5].OnDrop", "tap GameBoard.cellsList[0].boardHex.OnEndDrag", "wait 2" };
+	static readonly string[] Play1_4 = new[] { "wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1",
+		"tap LevelView[3].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2", "tap TutorialPopup.Close", "wait 1" }
+		.Concat(HostRunner.Drag(2, 6)).Concat(HostRunner.Drag(0, 5)).Append("wait 1.5").ToArray();
 
 	[Fact]
 	public void FifthPassEarnsACrownAndShowsThePopup()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Host;
@@ -74,6 +75,25 @@ public sealed class HostRunner : IDisposable
 		{
 			UnityEngine.PlayerPrefs.SetInt("level_completed_" + pack + "-" + i, 1);
 		}
+	}
+
+	/// <summary>Drags the tile at one cell onto another (begin, drop, end), then waits for the swap.</summary>
+	public static string[] Drag(int from, int to)
+	{
+		return new[] { "tap GameBoard.cellsList[" + from + "].boardHex.OnBeginDrag", "tap GameBoard.cellsList[" + to + "].OnDrop",
+			"tap GameBoard.cellsList[" + from + "].boardHex.OnEndDrag", "wait 0.5" };
+	}
+
+	/// <summary>Taps the tile at a cell that many times, waiting for its turn after each tap.</summary>
+	public static string[] Tap(int cell, int times)
+	{
+		var commands = new List<string>();
+		for (int i = 0; i < times; i++)
+		{
+			commands.Add("tap GameBoard.cellsList[" + cell + "].boardHex.OnClick");
+			commands.Add("wait 0.5");
+		}
+		return commands.ToArray();
 	}
 
 	/// <summary>The i-th active object of a type, in the order they were made.</summary>

@@ -32,17 +32,13 @@ public class LevelDataTests
 				foreach (var move in Solutions[level.title].Split(' '))
 				{
 					var n = move.Split('>', '*');
-					string cell = "tap GameBoard.cellsList[" + n[0] + "]";
 					if (move.Contains(">"))
 					{
-						run.Do(cell + ".boardHex.OnBeginDrag", "tap GameBoard.cellsList[" + n[1] + "].OnDrop", cell + ".boardHex.OnEndDrag", "wait 0.5");
+						run.Do(HostRunner.Drag(int.Parse(n[0]), int.Parse(n[1])));
 					}
 					else
 					{
-						for (int i = 0; i < int.Parse(n[1]); i++)
-						{
-							run.Do(cell + ".boardHex.OnClick", "wait 0.5");
-						}
+						run.Do(HostRunner.Tap(int.Parse(n[0]), int.Parse(n[1])));
 					}
 				}
 				Assert.True(GameBoard.inst.CheckForFinish(), level.title + " not finished by its solution");

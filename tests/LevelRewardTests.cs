@@ -10,10 +10,7 @@ public class LevelRewardTests
 		c.AddRange(moves);
 		foreach (int cell in cells)
 		{
-			c.Add("tap GameBoard.cellsList[" + cell + "].boardHex.OnClick");
-			c.Add("wait 0.5");
-			c.Add("tap GameBoard.cellsList[" + cell + "].boardHex.OnClick");
-			c.Add("wait 0.5");
+			c.AddRange(HostRunner.Tap(cell, 2));
 		}
 		c.Add("wait 2");
 		return c.ToArray();
@@ -22,7 +19,7 @@ public class LevelRewardTests
 	// 1-7: drag 0 onto 6, turn 2, 3 and 4 twice each.
 	static string[] Play1_7()
 	{
-		return Play(6, new[] { 2, 3, 4 }, "tap GameBoard.cellsList[0].boardHex.OnBeginDrag", "tap GameBoard.cellsList[6].OnDrop", "tap GameBoard.cellsList[0].boardHex.OnEndDrag", "wait 1");
+		return Play(6, new[] { 2, 3, 4 }, HostRunner.Drag(0, 6));
 	}
 
 	// Pack 1's menu with its first levels done.

@@ -51,15 +51,12 @@ public class PackUnlockTests
 			HostRunner.SeedCompleted(1, 11);
 		} };
 		var cmds = new List<string> { "wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1", "tap LevelView[11].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2" };
-		foreach (var d in new[] { "6 3", "13 4" })
-		{
-			string[] c = d.Split(' ');
-			cmds.AddRange(new[] { "tap GameBoard.cellsList[" + c[0] + "].boardHex.OnBeginDrag", "tap GameBoard.cellsList[" + c[1] + "].OnDrop", "tap GameBoard.cellsList[" + c[0] + "].boardHex.OnEndDrag", "wait 0.5" });
-		}
-		foreach (var t in "2 2 2 5 5 5 5 6 6 6 6 6 9 9 9 9 9".Split(' '))
-		{
-			cmds.AddRange(new[] { "tap GameBoard.cellsList[" + t + "].boardHex.OnClick", "wait 0.5" });
-		}
+		cmds.AddRange(HostRunner.Drag(6, 3));
+		cmds.AddRange(HostRunner.Drag(13, 4));
+		cmds.AddRange(HostRunner.Tap(2, 3));
+		cmds.AddRange(HostRunner.Tap(5, 4));
+		cmds.AddRange(HostRunner.Tap(6, 5));
+		cmds.AddRange(HostRunner.Tap(9, 5));
 		using (var run = seed.Begin(cmds.ToArray()))
 		{
 			run.Do("wait 2", "tap RewardsPopup.Close", "wait 2", "tap FinishPanel.OnNextClick", "wait 5");

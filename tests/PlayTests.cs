@@ -18,20 +18,13 @@ public class PlayTests
 			"tap TutorialPopup.Close", "wait 1");
 	}
 
-	static string[] Drag(int from, int to)
-	{
-		return new[] { "tap GameBoard.cellsList[" + from + "].boardHex.OnBeginDrag", "tap GameBoard.cellsList[" + to + "].OnDrop",
-			"tap GameBoard.cellsList[" + from + "].boardHex.OnEndDrag", "wait 0.5" };
-	}
-
 	// Taps those tiles in turn, then waits for the finish.
 	static string[] Taps(params int[] cells)
 	{
 		var list = new System.Collections.Generic.List<string>();
 		foreach (int c in cells)
 		{
-			list.Add("tap GameBoard.cellsList[" + c + "].boardHex.OnClick");
-			list.Add("wait 0.5");
+			list.AddRange(HostRunner.Tap(c, 1));
 		}
 		list.Add("wait 2");
 		return list.ToArray();
@@ -59,14 +52,14 @@ public class PlayTests
 		{
 			var cells = GameBoard.inst.cellsList;
 			BoardHex two = cells[2].boardHex, three = cells[3].boardHex, six = cells[6].boardHex;
-			run.Do(Drag(2, 3));
+			run.Do(HostRunner.Drag(2, 3));
 			Assert.Same(two, cells[2].boardHex);
 			Assert.Same(three, cells[3].boardHex);
-			run.Do(Drag(2, 6));
+			run.Do(HostRunner.Drag(2, 6));
 			Assert.Same(two, cells[6].boardHex);
 			Assert.Same(six, cells[2].boardHex);
 			Assert.DoesNotContain(true, two.crystalStates.Values);
-			run.Do(Drag(0, 5));
+			run.Do(HostRunner.Drag(0, 5));
 			Assert.Contains(true, two.crystalStates.Values);
 		}
 	}
