@@ -12,11 +12,13 @@ namespace Host
 	/// <summary>
 	/// Reads a command's path: the head is a type name (its singleton, else its first active
 	/// instance, or its i-th active instance with [i]); then fields, properties and list indexes;
-	/// the last segment may be a method, called with the command's words as arguments.
+	/// the last segment may be a public method, called with the command's words as arguments.
 	/// </summary>
 	public static class PathResolver
 	{
 		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+		// A call reaches public methods only, as a button's onClick does.
+		const BindingFlags Methods = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy;
 
 		public class PathException : Exception
 		{
@@ -246,12 +248,12 @@ namespace Host
 
 		static bool HasMethod(Type type, string name)
 		{
-			return type.GetMethods(Members).Any(m => m.Name == name);
+			return type.GetMethods(Methods).Any(m => m.Name == name);
 		}
 
 		static object Call(object target, Type type, string name, string[] args, string path)
 		{
-			var methods = type.GetMethods(Members).Where(m => m.Name == name && !m.IsGenericMethodDefinition)
+			var methods = type.GetMethods(Methods).Where(m => m.Name == name && !m.IsGenericMethodDefinition)
 				.OrderBy(m => m.GetParameters().Length).ToList();
 			foreach (var m in methods)
 			{

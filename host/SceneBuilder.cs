@@ -540,6 +540,12 @@ namespace Host
 				item.Item = (InAppController.InAppItem)Enum.Parse(typeof(InAppController.InAppItem), "CoinsPack" + (i + 1));
 			}
 			shop.loyaltyScale.topPanel = shop.topPanel;
+			// The bonus scale starts empty with its marks hidden; it switches on as many as the purchases have earned.
+			shop.loyaltyScale.fillLine.fillAmount = 0;
+			foreach (var mark in shop.loyaltyScale.doneImages)
+			{
+				mark.gameObject.SetActive(false);
+			}
 
 			// The settings' four toggles, each in its block.
 			var settings = (SettingsMenuView)singletons[typeof(SettingsMenuView)];

@@ -4,10 +4,14 @@ using Xunit;
 
 public class ShopTests
 {
-	// The shop from the packs menu, its session offer put aside.
-	static HostRunner InShop()
+	// The shop from the packs menu, its session offer put aside, after that many purchases.
+	static HostRunner InShop(int purchases = 0)
 	{
-		return new HostRunner { SeedPrefs = () => PlayerPrefs.SetInt("policy_popup_shown_", 1) }
+		return new HostRunner { SeedPrefs = () =>
+		{
+			PlayerPrefs.SetInt("policy_popup_shown_", 1);
+			PlayerPrefs.SetInt("all_purchases_count", purchases);
+		} }
 			.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PacksMenuView.ToShop", "wait 1", "tap OfferPopup.Later", "wait 1");
 	}
 
@@ -17,7 +21,12 @@ public class ShopTests
 		using (var run = InShop())
 		{
 			int coins = PlayerProgressManager.inst.Coins;
-			run.Do("tap ShopItemView[0].BuyPack", "wait 1");
+			// The store's test hook and the controller's private callback are out of a command's reach.
+			string hooks = run.Do("tap StoreStandIn.AcceptNextPurchase", "tap InAppController.CallPurchaseCallback true t1 CoinsPack1 null null Unknown false");
+			string buy = run.Do("tap ShopItemView[0].BuyPack", "wait 1");
+			Assert.Contains("nothing named AcceptNextPurchase", hooks);
+			Assert.Contains("nothing named CallPurchaseCallback", hooks);
+			Assert.DoesNotContain(" paid ", buy);
 			Assert.Same(PopUp.inst, ViewManager.inst.CurrentPopup);
 			Assert.Equal(Localization.GetText("util_requestError"), PopUp.inst.messageText.text);
 			Assert.Equal(coins, PlayerProgressManager.inst.Coins);
@@ -31,12 +40,26 @@ public class ShopTests
 		using (var run = InShop())
 		{
 			int coins = PlayerProgressManager.inst.Coins;
+			var scale = ShopView.inst.loyaltyScale;
+			Assert.Equal(0f, scale.fillLine.fillAmount);
+			Assert.All(scale.doneImages, mark => Assert.False(mark.gameObject.activeSelf));
 			StoreStandIn.AcceptNextPurchase();
 			run.Do("tap ShopItemView[0].BuyPack", "wait 2");
 			Assert.Equal(coins + 30, PlayerProgressManager.inst.Coins);
 			Assert.Equal(1, PlayerPrefs.GetInt("all_purchases_count"));
-			Assert.True(ShopView.inst.loyaltyScale.doneImages[0].gameObject.activeSelf);
+			Assert.True(scale.doneImages[0].gameObject.activeSelf);
 			Assert.Null(ViewManager.inst.CurrentPopup);
+		}
+	}
+
+	[Fact]
+	public void LoyaltyBarOpensAtThePurchasesStage()
+	{
+		using (InShop(2))
+		{
+			var scale = ShopView.inst.loyaltyScale;
+			Assert.Equal(1f / 3, scale.fillLine.fillAmount, 3);
+			Assert.Equal(new[] { true, true, false, false }, scale.doneImages.ConvertAll(mark => mark.gameObject.activeSelf));
 		}
 	}
 

@@ -40,6 +40,9 @@ public class TimedLevelTests
 	{
 		using (var run = TimeOut())
 		{
+			// Leaving the app saves the timed level; losing it drops the save.
+			run.Do("pause", "resume");
+			Assert.True(PlayerPrefs.HasKey("level_progress_l23"));
 			run.Do("tap LevelTimePopup.Close", "wait 2");
 			Assert.Equal(1, PlayerPrefs.GetInt("level_fails_2-11", 0));
 			Assert.False(PlayerPrefs.HasKey("level_progress_l23"));

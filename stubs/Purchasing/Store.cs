@@ -8,8 +8,9 @@
 //   OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined).
 // - Nothing has a receipt, so IAppleExtensions.RestoreTransactions finds nothing and reports success.
 // TEST-ONLY HOOK: StoreStandIn.AcceptNextPurchase() lets the next InitiatePurchase be paid: the product
-// gets a receipt and a transaction id and ProcessPurchase is called. Only a test's own call sets it;
-// no key, preference or command line option does. EngineRuntime.Reset clears it.
+// gets a receipt and a transaction id and ProcessPurchase is called. It is internal, seen by the Tests
+// assembly alone, so only a test's own call sets it; no key, preference, command line option or host
+// command does. EngineRuntime.Reset clears it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,7 +38,7 @@ namespace UnityEngine.Purchasing
 		}
 
 		/// <summary>TEST ONLY: the next InitiatePurchase succeeds and is handed to ProcessPurchase.</summary>
-		public static void AcceptNextPurchase()
+		internal static void AcceptNextPurchase()
 		{
 			acceptNext = true;
 		}
