@@ -179,7 +179,7 @@ public class BoardHex : MonoBehaviour, IBeginDragHandler, IDragHandler,
 			}
 			if(entry.Value == LineColorType.Transparent && myParent.neighbours[dir].boardHex.cellInfo.hexInfo.ColorFor(dir) != LineColorType.Transparent)
 			{
-				if (entry.Value == LineColorType.Black) {
+				if (myParent.neighbours[dir].boardHex.cellInfo.hexInfo.ColorFor(dir) == LineColorType.Black) {
 					AnimateCrystallHighlight(entry.Key, entry.Value, Transparent, false);
 				} else {
 					Sprite neighbourCrystal = getFieldByType<Sprite> ("Transparent" +myParent.neighbours [dir].boardHex.cellInfo.hexInfo.ColorFor (dir));
@@ -597,9 +597,11 @@ public class BoardHex : MonoBehaviour, IBeginDragHandler, IDragHandler,
 	{
 		RotateToAngle(cellInfo.hexInfo.GetRotationAngle(LineDirectionType.Top) - cellInfo.hexInfo.GetRotationAngle(), true);
 		cellInfo.hexInfo.currentRotation = LineDirectionType.Top;
-		if(cellInfo.hexInfo.rotationType == RotationType.RotateAndMove)
+		BoardCell toCell = Singleton<GameBoard>.inst.GetBoardCell(Singleton<GameView>.inst.currentLevelInfo.solutionCellsInfo.IndexOf(cellSolutionInfo));
+		// A tile already in its solution cell is only turned.
+		if(cellInfo.hexInfo.rotationType == RotationType.RotateAndMove && toCell != transform.parent.GetComponent<BoardCell>())
 		{
-			SwitchHexes(Singleton<GameBoard>.inst.GetBoardCell(Singleton<GameView>.inst.currentLevelInfo.solutionCellsInfo.IndexOf(cellSolutionInfo)));
+			SwitchHexes(toCell);
 		} else
 		{
 			UpdateHighLight();

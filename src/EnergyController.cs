@@ -116,6 +116,9 @@ public class EnergyController : Singleton<EnergyController>
         }
 
         var startTime = PlayerPrefsUtils.GetDateTime("EnergyStartTime");
+        // With no stored start (e.g. a first launch below nominal) the interval starts now.
+        if (startTime == DateTime.MinValue)
+            startTime = Singleton<ConsoleUtils>.inst.ServerTime;
         var dif = (int) (Singleton<ConsoleUtils>.inst.ServerTime - startTime).TotalSeconds;
 
         PlayerPrefsUtils.SetDateTime("EnergyStartTime", DateTime.MinValue);

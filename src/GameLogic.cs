@@ -155,6 +155,12 @@ public class HexInfo
             return lineColors == null || lineColors.Count == 0;
         }
 
+        // Likewise a cell without lines matches only a solution cell that has none.
+        if (lineColors == null)
+        {
+            return hi.lineColors.Count == 0;
+        }
+
         if (hi.rotationType != rotationType)
         {
             return false;

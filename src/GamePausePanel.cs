@@ -81,6 +81,7 @@ public class GamePausePanel : MonoBehaviour, IOverlay, IPopup
 
     public void Back()
     {
+        GameView.inst.PauseHighlightTimer(false);
         Close();
     }
 }

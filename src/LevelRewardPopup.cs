@@ -95,8 +95,10 @@ public class LevelRewardPopup : Singleton<LevelRewardPopup>, IPopup
     {
         if (onClose != null)
         {
-            onClose();
+            // Cleared before the call, so a popup opened by it keeps its own callback.
+            Action callback = onClose;
 			onClose = null;
+            callback();
         }
     }
 

@@ -120,10 +120,14 @@ public class LevelsMenuView : Singleton<LevelsMenuView>, IView
 
     public void OpenPack(PackInfo packInfo)
     {
-        // A rebuild happens only when the pack changes; the same pack is refilled anyway by Show.
+        // Show refills the grid as this view comes up, so a new pack is only set here unless the view
+        // is already shown; a second refill would schedule the unlock and the start popup twice.
         if (currentPack == null || currentPack.packId != packInfo.packId)
         {
-            LevelsMenuView.inst.InitByPack(packInfo);
+            if (ViewManager.inst.CurrentView == this)
+                LevelsMenuView.inst.InitByPack(packInfo);
+            else
+                currentPack = packInfo;
         }
         ViewManager.inst.ShowView(LevelsMenuView.inst, false);
     }

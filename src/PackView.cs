@@ -33,11 +33,10 @@ public class PackView : MonoBehaviour
         spikesGO.SetActive(false);
         goldDust.gameObject.SetActive(false);
 
-        // Crowns are only switched on here; a reused view keeps ones shown before, and a count
-        // above crowns.Length throws.
-        for (int i = 0; i < Singleton<DailyGoal>.inst.GetCrownsForPack(pi.packId); i++)
+        // Every crown is set, so a reused view drops ones shown before.
+        for (int i = 0; i < crowns.Length; i++)
         {
-            crowns[i].SetActive(true);
+            crowns[i].SetActive(i < Singleton<DailyGoal>.inst.GetCrownsForPack(pi.packId));
         }
     }
 

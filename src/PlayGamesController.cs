@@ -77,7 +77,7 @@ public class PlayGamesController : Singleton<PlayGamesController>
 
     public void LogoutPlayGames(bool force = false)
     {
-        if (!Social.localUser.authenticated || force)
+        if (!Social.localUser.authenticated && !force)
             return;
         PlayGamesPlatform.Instance.SignOut();
     }

@@ -485,15 +485,11 @@ public class PlayerProgressManager : Singleton<PlayerProgressManager> {
 
     void SaveUncompletedGame(string fileName, string savedState)
     {
-        // Overwriting an existing key keeps its original position in the key order.
-        if (uncompletedGames.Keys.Contains(fileName))
-        {
-            uncompletedGames[fileName] = savedState;
-        }
-        else
-        {
-            uncompletedGames.Add(fileName, savedState);
-        }
+        // The other saves are copied into a new dictionary and this one is added last, so the key
+        // order stays the order of saving: an overwritten key would keep its old place, and a new
+        // key could take the slot of a removed one.
+        uncompletedGames = uncompletedGames.Where(g => g.Key != fileName).ToDictionary(g => g.Key, g => g.Value);
+        uncompletedGames.Add(fileName, savedState);
         SaveUncompletedGames();
     }
 

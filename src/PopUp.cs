@@ -111,7 +111,7 @@ public class PopUp : Singleton<PopUp>, IPopup
 
         mode = PopUpMode.Wait;
 		backButton.onClick.RemoveAllListeners ();
-		backButton.onClick.AddListener (Close);
+		backButton.onClick.AddListener (Back);
 	}
 	
 	public void OkPress()

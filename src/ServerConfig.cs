@@ -68,8 +68,12 @@ public class ServerConfig : Singleton<ServerConfig>
 			// Saved only after a parse without exception, so text that fails to parse never
 			// replaces the cached copy.
 			PlayerPrefs.SetString("server_config", configString);
-		} catch(Exception)
+		} catch(Exception e)
 		{
+			// Downloaded text that fails to parse falls back to the cached copy, which parsed when saved.
+			Debug.Log("Server config not parsed: " + e.Message);
+			if (string.IsNullOrEmpty(www.error) && PlayerPrefs.HasKey("server_config"))
+				Config = JsonReader.Deserialize<ServerConfigDO> (PlayerPrefs.GetString("server_config"));
 		}
 		// Guards against the deserializer returning null, so Config is never null afterwards.
 		if (Config == null)

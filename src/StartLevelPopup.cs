@@ -42,7 +42,7 @@ public class StartLevelPopup : Singleton<StartLevelPopup>, IPopup
         
         // Energy is checked here when the popup opens and checked again in StartLevel, because
         // energy can change while the popup is visible.
-        if(llii.ActualEnergy > EnergyController.inst.EnergyCount)
+        if(!EnergyController.inst.IsEnergyUnlimited && llii.ActualEnergy > EnergyController.inst.EnergyCount)
         {
             levelText.text = Localization.GetText("game_noEnergy");
             okText.text = Localization.GetText("util_buy");

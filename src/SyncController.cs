@@ -257,8 +257,7 @@ public class SyncController : Singleton<SyncController>
                 if (syncDO.syncProgressDO.completedLevels == null)
                     syncDO.syncProgressDO.completedLevels = new List<string>();
                 syncDO.syncProgressDO.completedLevels.Add(levelCompleted);
-                StartCoroutine(UploadProgress(syncDO));
-                IsUpdating = false;
+                StartCoroutine(UploadProgressThenRelease(syncDO));
             }));
         }));
     }
@@ -296,8 +295,7 @@ public class SyncController : Singleton<SyncController>
 
                 SaveHintsData(syncDO);
                 syncDO.FillFlags();
-                StartCoroutine(UploadProgress(syncDO));
-                IsUpdating = false;
+                StartCoroutine(UploadProgressThenRelease(syncDO));
             }));
         }));
     }
@@ -319,8 +317,7 @@ public class SyncController : Singleton<SyncController>
                 }
 
                 SaveHintsData(syncDO);
-                StartCoroutine(UploadProgress(syncDO));
-                IsUpdating = false;
+                StartCoroutine(UploadProgressThenRelease(syncDO));
             }));
         }));
     }
@@ -414,6 +411,13 @@ public class SyncController : Singleton<SyncController>
     private IEnumerator UploadProgress(SyncDO syncDO)
     {
         return UploadProgress(syncDO, MethodUpload);
+    }
+
+    // IsUpdating is released only when the upload has finished, so a full sync can't overlap it.
+    private IEnumerator UploadProgressThenRelease(SyncDO syncDO)
+    {
+        yield return StartCoroutine(UploadProgress(syncDO));
+        IsUpdating = false;
     }
 
     private IEnumerator UploadProgress(SyncDO syncDO, string method)

@@ -97,9 +97,9 @@ public class ViewManager : Singleton<ViewManager>
 		{
       CurrentPopup.Back();
 		}
-		else
+		else if (CurrentView != null)
 		{
-			// With no popup open, Escape goes to CurrentView, which must be non-null here.
+			// With no popup open, Escape goes to CurrentView; with no view shown it does nothing.
 			CurrentView.Back();
 		}
 	}

@@ -72,4 +72,23 @@ public class EnergyTests
 			Assert.False(Notifications.Scheduled.ContainsKey(1000));
 		}
 	}
+
+	[Fact]
+	public void UnlimitedEnergyStartsALevelEvenWithNoUnitsLeft()
+	{
+		var run = Seeded(0, 0, 0);
+		var seed = run.SeedPrefs;
+		run.SeedPrefs = () =>
+		{
+			seed();
+			PlayerPrefsUtils.SetDateTime("UnlimitedEnergyStartTime", DateTime.Now);
+			PlayerPrefs.SetInt("UnlimitedEnergySeconds", 3600);
+		};
+		using (run.Begin(ToLevel1_1))
+		{
+			Assert.True(EnergyController.inst.IsEnergyUnlimited);
+			Assert.Same(GameView.inst, ViewManager.inst.CurrentView);
+			Assert.Equal("1-1", GameView.inst.currentLevel.title);
+		}
+	}
 }

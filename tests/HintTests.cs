@@ -96,4 +96,13 @@ public class HintTests
 			Assert.True(GameView.inst.topPanel.VideoHintBtn.gameObject.activeSelf);
 		}
 	}
+
+	[Fact]
+	public void ATileWithoutLinesMatchesOnlyASolutionWithoutLines()
+	{
+		var bare = new HexInfo();
+		var red = new System.Collections.Generic.Dictionary<LineDirectionType, LineColorType> { { LineDirectionType.Top, LineColorType.Red } };
+		Assert.False(bare.IsMatch(new HexInfo { lineColors = red }));
+		Assert.True(bare.IsMatch(new HexInfo { lineColors = new System.Collections.Generic.Dictionary<LineDirectionType, LineColorType>() }));
+	}
 }

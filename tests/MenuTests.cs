@@ -55,4 +55,15 @@ public class MenuTests
 			Assert.Same(first.levelCurrentSprite, first.background.sprite);
 		}
 	}
+
+	[Fact]
+	public void ThePleaseWaitPopupIgnoresItsBackButtonAndTheBackKey()
+	{
+		using (var run = new HostRunner { SeedPrefs = () => PlayerPrefs.SetInt("policy_popup_shown_", 1) }
+			.Begin("wait 1", "tap PopUp.PopupWait", "wait 1", "tap PopUp.backButton.onClick.Invoke", "key Escape", "wait 1"))
+		{
+			Assert.Same(PopUp.inst, ViewManager.inst.CurrentPopup);
+			Assert.True(PopUp.inst.gameObject.activeSelf);
+		}
+	}
 }

@@ -42,6 +42,19 @@ public class PackUnlockTests
 		}
 	}
 
+	// Opens 1-12 from the levels of pack1 and solves it.
+	static string[] Play1_12()
+	{
+		var cmds = new List<string> { "wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1", "tap LevelView[11].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2" };
+		cmds.AddRange(HostRunner.Drag(6, 3));
+		cmds.AddRange(HostRunner.Drag(13, 4));
+		cmds.AddRange(HostRunner.Tap(2, 3));
+		cmds.AddRange(HostRunner.Tap(5, 4));
+		cmds.AddRange(HostRunner.Tap(6, 5));
+		cmds.AddRange(HostRunner.Tap(9, 5));
+		return cmds.ToArray();
+	}
+
 	[Fact]
 	public void FinishingPack1PlaysPack2UnlockThenTheRateRequestOnce()
 	{
@@ -50,14 +63,7 @@ public class PackUnlockTests
 			PlayerPrefs.SetInt("policy_popup_shown_", 1);
 			HostRunner.SeedCompleted(1, 11);
 		} };
-		var cmds = new List<string> { "wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[0].ShowPack", "wait 1", "tap LevelView[11].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2" };
-		cmds.AddRange(HostRunner.Drag(6, 3));
-		cmds.AddRange(HostRunner.Drag(13, 4));
-		cmds.AddRange(HostRunner.Tap(2, 3));
-		cmds.AddRange(HostRunner.Tap(5, 4));
-		cmds.AddRange(HostRunner.Tap(6, 5));
-		cmds.AddRange(HostRunner.Tap(9, 5));
-		using (var run = seed.Begin(cmds.ToArray()))
+		using (var run = seed.Begin(Play1_12()))
 		{
 			run.Do("wait 2", "tap RewardsPopup.Close", "wait 2", "tap FinishPanel.OnNextClick", "wait 5");
 			Assert.Same(PacksMenuView.inst, ViewManager.inst.CurrentView);
@@ -65,6 +71,27 @@ public class PackUnlockTests
 			Assert.Contains("[social] achievement ACHIEVEMENT_AMBER_ID 100", run.Output);
 			Assert.Same(PopUp.inst, ViewManager.inst.CurrentPopup);
 			Assert.Equal(1, PlayerPrefs.GetInt("game_rated"));
+		}
+	}
+
+	[Fact]
+	public void FirstFinishOf1_12WithPack2OpenUnlocks2_1OnceAndOffersItOnce()
+	{
+		var seed = new HostRunner { SeedPrefs = () =>
+		{
+			PlayerPrefs.SetInt("policy_popup_shown_", 1);
+			PlayerPrefs.SetInt("pack_unlock_animated_pack2", 1);
+			HostRunner.SeedCompleted(1, 11);
+		} };
+		using (var run = seed.Begin(Play1_12()))
+		{
+			run.Do("wait 2", "tap RewardsPopup.Close", "wait 2");
+			string next = run.Do("tap FinishPanel.OnNextClick", "wait 5");
+			Assert.Equal("pack2", LevelsMenuView.inst.currentPack.packId);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(next, "play ChainUnlock"));
+			Assert.DoesNotContain("[exception]", next);
+			Assert.Same(StartLevelPopup.inst, ViewManager.inst.CurrentPopup);
+			Assert.Equal("Level 1", StartLevelPopup.inst.levelText.text);
 		}
 	}
 }

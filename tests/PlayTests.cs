@@ -106,4 +106,43 @@ public class PlayTests
 			Assert.Same(LevelsMenuView.inst, ViewManager.inst.CurrentView);
 		}
 	}
+
+	[Fact]
+	public void BackOnThePausePopupLetsTheHighlightTimerRunAgain()
+	{
+		var timeLeft = typeof(GameView).GetField("timeLeft", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		using (var run = StartLevel(0, 0))
+		{
+			run.Do("tap GameView.GamePause true", "wait 1", "key Escape", "wait 1");
+			Assert.Null(ViewManager.inst.CurrentPopup);
+			float before = (float)timeLeft.GetValue(GameView.inst);
+			run.Do("wait 2");
+			Assert.True((float)timeLeft.GetValue(GameView.inst) < before - 1);
+		}
+	}
+
+	[Fact]
+	public void ATransparentCrystalFacingABlackEdgeStaysDarkAsTheSolvedCheckCountsIt()
+	{
+		using (var run = new HostRunner { SeedPrefs = () =>
+		{
+			PlayerPrefs.SetInt("policy_popup_shown_", 1);
+			HostRunner.SeedCompleted(1, 12);
+			HostRunner.SeedCompleted(2, 3);
+		} }.Begin("wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PackView[1].ShowPack", "wait 1", "tap LevelView[3].OpenLevel", "wait 1",
+			"tap StartLevelPopup.StartLevel", "wait 2"))
+		{
+			// Level 2-4: the middle tile's Top crystal is transparent; the edge it faces turns black.
+			BoardCell middle = GameBoard.inst.cellsList[3];
+			HexInfo hex = middle.boardHex.cellInfo.hexInfo;
+			Assert.Equal(LineColorType.Transparent, hex.lineColors[LineDirectionType.Top]);
+			HexInfo facing = middle.neighbours[hex.GetRotatedDirection(LineDirectionType.Top)].boardHex.cellInfo.hexInfo;
+			foreach (var side in hex.RealValues)
+			{
+				facing.lineColors[side] = LineColorType.Black;
+			}
+			run.Do("tap GameBoard.cellsList[3].boardHex.UpdateHighLight", "wait 1");
+			Assert.False(middle.boardHex.crystalStates[LineDirectionType.Top]);
+		}
+	}
 }

@@ -65,4 +65,25 @@ public class SavedGameTests
 			Assert.Null(ViewManager.inst.CurrentPopup);
 		}
 	}
+
+	[Fact]
+	public void TheSavedGamePopupResumesTheGameSavedLast()
+	{
+		string prefs;
+		using (var run = Start1_2())
+		{
+			// 1-2 is saved, then 1-1 replayed and saved, then 1-2 resumed and saved again.
+			run.Do("tap GameBoard.cellsList[0].boardHex.OnClick", "wait 1", "tap GameView.GamePause true", "wait 1", "tap GamePausePanel.GoToLevelListView", "wait 2",
+				"tap LevelView[0].OpenLevel", "wait 1", "tap StartLevelPopup.StartLevel", "wait 2", "tap TutorialPopup.Close", "wait 1",
+				"tap GameBoard.cellsList[0].boardHex.OnClick", "wait 1", "tap GameView.GamePause true", "wait 1", "tap GamePausePanel.GoToLevelListView", "wait 2",
+				"tap LevelView[1].OpenLevel", "wait 2", "tap GameBoard.cellsList[2].boardHex.OnClick", "wait 1", "pause");
+			Assert.Equal("1-2", GameView.inst.currentLevel.title);
+			Assert.True(PlayerPrefs.HasKey("level_progress_l1"));
+			prefs = run.PrefsDir;
+		}
+		using (var run = HostRunner.RunIn(prefs, "wait 1", "tap MainMenu.ShowPacks", "wait 1", "tap PopUp.OkPress", "wait 2"))
+		{
+			Assert.Equal("1-2", GameView.inst.currentLevel.title);
+		}
+	}
 }

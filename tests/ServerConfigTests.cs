@@ -36,11 +36,11 @@ public class ServerConfigTests
 	}
 
 	[Fact]
-	public void BadTextLeavesDefaultsAndCache()
+	public void BadTextFallsBackToTheCachedConfigAndKeepsIt()
 	{
 		using (var run = new HostRunner { ConfigUrl = ConfigFile("not json {"), SeedPrefs = () => PlayerPrefs.SetString("server_config", Cached) }.Begin("wait 1"))
 		{
-			Assert.Equal(10, ServerConfig.inst.Config.Prices.HintPrice);
+			Assert.Equal(12, ServerConfig.inst.Config.Prices.HintPrice);
 			Assert.Equal(Cached, PlayerPrefs.GetString("server_config"));
 		}
 	}
