@@ -113,7 +113,7 @@ public class ApplicationController : Singleton<ApplicationController>
             // rotation is not picked up.
             if(contentRatio == 0)
             {
-                contentRatio = (float)Screen.width / (float)Screen.height;
+                contentRatio = (float)Screen.width / Screen.height;
             }
             return contentRatio;
         }

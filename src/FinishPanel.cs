@@ -33,7 +33,7 @@ public class FinishPanel : MonoBehaviour, IOverlay, IPopup
 
 	
 	void Start () {
-        float ratio = (float)Screen.width / (float)Screen.height;
+        float ratio = (float)Screen.width / Screen.height;
         // Wider screens (width/height at least 0.65) move the leaf decorations closer to the
         // center.
         if (ratio >= 0.65f)

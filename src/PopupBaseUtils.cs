@@ -15,7 +15,7 @@ public class PopupBaseUtils : MonoBehaviour
 	{
 		// Divides by width/height; e.g. 1080x1920 gives ratio 0.5625, so INIT_Y becomes about
 		// -2524.
-		INIT_Y /= (float) Screen.width / (float) Screen.height;
+		INIT_Y /= (float) Screen.width / Screen.height;
 	}
 	
 	public static void Appear (GameObject popup, RectTransform background, RectTransform tint, RectTransform body, Action onActivateIn = null, Action afterAppearIn = null)
