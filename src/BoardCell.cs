@@ -47,9 +47,7 @@ public class BoardCell : MonoBehaviour, IDropHandler
             return true;
         }
 
-        bool b = boardHex.CheckCellSolved();
-
-        return b;
+        return boardHex.CheckCellSolved();
     }
 
     /// <summary>

@@ -58,8 +58,7 @@ public class LevelListItemInfo
     {
         try
         {
-            int num = int.Parse(this.fileName.Remove(0, 1));
-            return num;
+            return int.Parse(this.fileName.Remove(0, 1));
         }
         catch (System.Exception)
         {

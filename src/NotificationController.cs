@@ -94,9 +94,8 @@ public class NotificationController : Singleton<NotificationController>
             return;
         }
 
-        string messageText = message;
         string imagePath = null;
-        PlatformUtils.Notifications.ScheduleNotification(type, timeInSec, messageText, imagePath);
+        PlatformUtils.Notifications.ScheduleNotification(type, timeInSec, message, imagePath);
     }
         
     string GetNotifMessage(NotificationID notifId)

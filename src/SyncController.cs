@@ -543,8 +543,7 @@ public class SyncController : Singleton<SyncController>
 
         Debug.Log("GM, Request method = " + syncDO.method);
 
-        var www = new WWW(url, Encrypt(serializedRequest, activeStateManager.GetUserId()));
-        return www;
+        return new WWW(url, Encrypt(serializedRequest, activeStateManager.GetUserId()));
     }
 
     #endregion
