@@ -141,9 +141,9 @@ public class DailyGoalPopup : Singleton<DailyGoalPopup>, IPopup
                         });
     }
 
-    private void SetPrizeAlpha(CanvasGroup prizeCanvas, float value)
+    private void SetPrizeAlpha(CanvasGroup canvas, float value)
     {
-        prizeCanvas.alpha = value;
+        canvas.alpha = value;
     }
 
     public void Close()

@@ -168,12 +168,12 @@ public class MainMenu : Singleton<MainMenu>, IView
     private void AnimShine()
     {
         // Picks one image per 3-second cycle, so an empty shineImgs array throws here.
-        var i = shineImgs[UnityEngine.Random.Range( 0, shineImgs.Length)];
+        var shineImg = shineImgs[UnityEngine.Random.Range( 0, shineImgs.Length)];
 
-        LeanTween.alpha(i.rectTransform, 1, SHINE_TIME).setEase(LeanTweenType.easeInCubic);
+        LeanTween.alpha(shineImg.rectTransform, 1, SHINE_TIME).setEase(LeanTweenType.easeInCubic);
         LeanTween.delayedCall(SHINE_TIME, () =>
         {
-            LeanTween.alpha(i.rectTransform, 0f, SHINE_TIME).setEase(LeanTweenType.easeInCubic);
+            LeanTween.alpha(shineImg.rectTransform, 0f, SHINE_TIME).setEase(LeanTweenType.easeInCubic);
         });
 
         // Self-rescheduling loop that only LeanTween.cancelAll in Hide stops; calling Show twice

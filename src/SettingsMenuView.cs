@@ -63,14 +63,14 @@ public class SettingsMenuView : Singleton<SettingsMenuView>, IView
     void SetScale()
     {
         var currentContentRatio = ApplicationController.inst.ContentRatio;
-        float k = 1f;
+        float scale = 1f;
         if(currentContentRatio >= 0.7f)
         {
-            k = 0.8f;
+            scale = 0.8f;
         }
         else if(currentContentRatio >= 0.65f)
         {
-            k = 0.9f;
+            scale = 0.9f;
         }
 
         // On a pad the top is inset by 150 units and the scale is forced to 0.9, overriding the
@@ -78,13 +78,13 @@ public class SettingsMenuView : Singleton<SettingsMenuView>, IView
         if(ApplicationController.inst.IsPad)
         {
             holder.offsetMax = new Vector2(0f, -150);
-            k = 0.9f;
+            scale = 0.9f;
         }
 
         // Only direct children of holder are scaled; the holder itself keeps scale 1.
         for(int i = 0; i < holder.childCount; i++)
         {
-            holder.GetChild(i).transform.localScale = new Vector3(k, k, 1.0f);
+            holder.GetChild(i).transform.localScale = new Vector3(scale, scale, 1.0f);
         }
     }
 

@@ -40,7 +40,7 @@ public class TopPanelFacade : MonoBehaviour
   private Text timerText;
   private Text hintPriceText;
   private GameObject shopBtn;
-  private Button videoHitnBtn;
+  private Button videoHintBtn;
   private GameObject hintBtnsContainer;
   private RectTransform hintBtnAnim;
   private GameObject borderHighlight;
@@ -124,7 +124,7 @@ public class TopPanelFacade : MonoBehaviour
         Initialize();
       }
 
-      return videoHitnBtn;
+      return videoHintBtn;
     }
   }
 
@@ -209,7 +209,7 @@ public class TopPanelFacade : MonoBehaviour
       hintPriceText = hintPriceTextPad;
 
       shopBtn = shopBtnPad;
-      videoHitnBtn = videoHintBtnPad;
+      videoHintBtn = videoHintBtnPad;
       hintBtnsContainer = hintBtnsContainerPad;
       hintBtnAnim = hintBtnAnimPad;
       borderHighlight = borderHighlightPad;
@@ -226,7 +226,7 @@ public class TopPanelFacade : MonoBehaviour
       hintPriceText = hintPriceTextNormal;
 
       shopBtn = shopBtnNormal;
-      videoHitnBtn = videoHintBtnNormal;
+      videoHintBtn = videoHintBtnNormal;
       hintBtnsContainer = hintBtnsContainerNormal;
       hintBtnAnim = hintBtnAnimNormal;
       borderHighlight = borderHighlightNormal;
