@@ -26,15 +26,15 @@ public class GameBoard : Singleton<GameBoard> {
 	}
     
     public void SetScale() {
-        float width = ApplicationController.inst.ContentRatio;
+        float contentRatio = ApplicationController.inst.ContentRatio;
         
-        float resizeTemp = 1;
+        float scale = 1;
 		if (ApplicationController.inst.IsPad)
-			resizeTemp = 0.85f;
-		else if (width >= 0.7f)
-			resizeTemp = ROT_MULT;
+			scale = 0.85f;
+		else if (contentRatio >= 0.7f)
+			scale = ROT_MULT;
 
-		transform.localScale = new Vector3 (resizeTemp, resizeTemp, 1);
+		transform.localScale = new Vector3 (scale, scale, 1);
     }
 
 	public void InitBoard( LevelInfo levelInfo ) {
@@ -42,7 +42,7 @@ public class GameBoard : Singleton<GameBoard> {
         ResizeIfRotated();
 
 		int width = GetBoardWidth(levelInfo.side);
-		int indexTemp = 0;
+		int nextCellIndex = 0;
 		for( int i = 0; i < width; ++i ) {
 		    List<BoardCell> columnCells = new List<BoardCell>();
 			// Heights rise from side to 2*side-1 and fall back; for side 3 the columns hold
@@ -51,7 +51,7 @@ public class GameBoard : Singleton<GameBoard> {
 				BoardCell boardCell = CreateCellSocket(i, j, levelInfo.side, levelInfo.rotation);
 				// cellIndex follows column-major order, which is also the order of startCellsInfo
 				// and of the saved state.
-				boardCell.cellIndex = indexTemp++;
+				boardCell.cellIndex = nextCellIndex++;
 				columnCells.Add( boardCell );
                 cellsList.Add( boardCell );
 			}
@@ -160,18 +160,17 @@ public class GameBoard : Singleton<GameBoard> {
 	private BoardCell GetCell( int cellColumn, int cellrow ) {
 		try {
 			List<BoardCell> columnCells = boardCells[cellColumn];
-			BoardCell cellSoket = columnCells[cellrow];
-			return cellSoket;
+			return columnCells[cellrow];
 		}
         catch (System.Exception) {
 		}
 		return null;
 		} 
 		
-		private BoardCell CreateCellSocket(int col, int cel, int side, float rotation) {
+		private BoardCell CreateCellSocket(int col, int row, int side, float rotation) {
 			GameObject go = Instantiate(CellSocketPrefab);
 			BoardCell cell = go.GetComponent<BoardCell>();
-			cell.cellRow = cel;
+			cell.cellRow = row;
 			cell.cellColumn = col;
 			cell.background.rectTransform.SetParent(cellsContainer.transform);
 			cell.background.rectTransform.localScale = Vector3.one;
@@ -179,16 +178,16 @@ public class GameBoard : Singleton<GameBoard> {
 			// total span side*1.5-0.5 hex widths, e.g. 5.5 widths for side 3 after three columns
 			// overlap.
 			float border = background.rectTransform.rect.width * 0.02f;
-			float width = (background.rectTransform.rect.width - (border * 2)) / (((float)side) * 1.5f - 0.5f);
+			float width = (background.rectTransform.rect.width - (border * 2)) / (side * 1.5f - 0.5f);
 			// Height follows the sprite's aspect ratio so the hex is not stretched.
 			float height = width * cell.background.sprite.textureRect.height / cell.background.sprite.textureRect.width;
 			cell.background.rectTransform.sizeDelta = new Vector2(width, height);
 
 			Vector2 startPos = new Vector2( background.rectTransform.rect.xMin + width * 0.5f + border,
-				( -((float)side) * 0.5f + 0.5f) * height );
+				( -side * 0.5f + 0.5f) * height );
 			cell.background.rectTransform.localScale = Vector3.one;
 			cell.background.rectTransform.anchoredPosition = startPos +
-				new Vector2( width * col * 0.75f, height * cel + height * ( ( side - GetColumnHeigth(col, side) ) * 0.5f ) );
+				new Vector2( width * col * 0.75f, height * row + height * ( ( side - GetColumnHeigth(col, side) ) * 0.5f ) );
 		
 			cell.boardHex.SetRotation(rotation);
 			return cell;
